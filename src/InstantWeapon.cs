@@ -79,7 +79,7 @@ public class InstantWeapon : Weapon {
               numEnemiesKilled++;
             }
             PlayFleshImpactSound();
-            if(piercing == Piercing.None) {
+            if(piercing == Piercing.NONE) {
               endPoint = visualOrigin+shootDirection*nextHit.distance;
               stopShot = true;
             }

@@ -669,7 +669,7 @@ public class Slice : MonoBehaviour
 	/// Outer scenery spans lanes -5..-1 on the left and 10..14 on the right. skipBorder narrows
 	/// these to -5..-2 and 11..14.
 	/// </summary>
-	protected void makeExterior(bool skipBorder, bool left = true, bool right = true, bool rotate = false)
+	protected void makeExterior(bool skipBorder = false, bool left = true, bool right = true, bool rotate = false)
 	{
 		int start = 10;
 		int end = 0;
@@ -1000,7 +1000,7 @@ public class Slice : MonoBehaviour
 	/// Fills only lanes that are walkable and not kept open, so the path seeded by traversability
 	/// survives. skipBorder spares lanes 0 and 9.
 	/// </summary>
-	protected void makeInterior(int numObstacles, bool skipBorder, bool rotate = false)
+	protected void makeInterior(int numObstacles, bool skipBorder = false, bool rotate = false)
 	{
 		var validIndices = new List<int>();
 

@@ -82,7 +82,7 @@ public class Turret : MonoBehaviour
 			yield return new WaitForSeconds (waitTime);
 
 			// While the game isn't running the cycle skips a volley but keeps rescheduling.
-			if (GameData.gameState == GameState.Running) {
+			if (GameData.gameState == GameState.GAME_PLAY) {
                 string anim = diagonal ? diagonalAnimation : straightAnimation;
 				AnimationState turretState = animation [anim];
 				
@@ -136,7 +136,7 @@ public class Turret : MonoBehaviour
 	
 	void Fire (bool diagonal)
 	{
-		if (isDead || turretTop == null || projectile == null || GameData.gameState != GameState.Running) {
+		if (isDead || turretTop == null || projectile == null || GameData.gameState != GameState.GAME_PLAY) {
 			return;
 		}		
 		

@@ -1,0 +1,2 @@
+/// <summary>Achievements unlocked through GameServiceManager.</summary>
+public enum AchievementType { SMELLBAD }

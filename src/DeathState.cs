@@ -1,0 +1,2 @@
+/// <summary>How a character dies.</summary>
+public enum DeathState { Crumble }

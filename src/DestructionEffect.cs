@@ -1,0 +1,2 @@
+/// <summary>How a killed enemy is destroyed.</summary>
+public enum DestructionEffect { None, Electricity, Fire, Laser, Explosion }

@@ -1,0 +1,2 @@
+/// <summary>What a starship trigger starts.</summary>
+public enum ShipEventType { Landing, Takeoff }

@@ -1,0 +1,2 @@
+/// <summary>Ambient soundscape of a zone.</summary>
+public enum SoundscapeType { None }

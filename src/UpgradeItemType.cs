@@ -1,0 +1,2 @@
+/// <summary>Kind of a trophy item (inspector only).</summary>
+public enum UpgradeItemType { None }

@@ -1,0 +1,2 @@
+/// <summary>Kind of a weapon (inspector only).</summary>
+public enum WeaponType { None }
