@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Starts in the menu, where a scripted controller picks Play; then hops the player forward along
+/// open lanes and prints the map as it is made. Args: [frames] [--tutorial-done] [--seed N]
+/// </summary>
+public static class Program
+{
+    static readonly Dictionary<string, string> zoneOf = new Dictionary<string, string> {
+        { "Water", "Forest" }, { "SpeederBikeLane", "Forest" }, { "TonTonLane", "Snow" }, { "SnowSpeederLane", "Snow" },
+        { "MammothLane", "Desert" }, { "StarshipConveyor", "Starship" }, { "LavaPlatforms", "Lava" }, { "LavaFlyingPlatforms", "Lava" } };
+
+    public static int Main(string[] args)
+    {
+        int frames = args.Length > 0 && int.TryParse(args[0], out int f) ? f : 6000;
+        int seed = Array.IndexOf(args, "--seed") >= 0 ? int.Parse(args[Array.IndexOf(args, "--seed") + 1]) : 1;
+        Host.echoLog = false;
+        Host.Reset(seed);
+        GameData.hasDoneTutorial = Array.IndexOf(args, "--tutorial-done") >= 0 ? 1 : 0;
+        Scenes.Register();
+        Scenes.BuildMenu();
+
+        int lastIndex = int.MinValue;
+        string zone = null;
+        int logged = 0;
+        for (int frame = 0; frame < frames; frame++)
+        {
+            if (Host.loadedLevel != Scenes.Game)
+            {
+                Menu(frame);
+            }
+            else if (frame % 20 == 0 && MainPlayer.Instance != null && MainPlayer.Instance.curSlice() != null)
+            {
+                Autopilot(MainPlayer.Instance);
+            }
+            Host.Step();
+
+            for (; logged < Host.log.Count; logged++)
+            {
+                Console.WriteLine("  log: " + Host.log[logged]);
+            }
+            if (Host.loadedLevel == Scenes.Game && MainPlayer.Instance != null && MainPlayer.Instance.curSlice() != null)
+            {
+                for (int i = 0; i < 20; i++)
+                {
+                    Slice slice = MapGenerator.Instance.SliceAtIndex(i);
+                    if (slice == null || slice.Index() <= lastIndex)
+                    {
+                        continue;
+                    }
+                    lastIndex = slice.Index();
+                    string kind = slice.GetType().Name;
+                    string sliceZone = zoneOf.ContainsKey(kind) ? zoneOf[kind] : kind;
+                    if (sliceZone != zone)
+                    {
+                        Console.WriteLine("zone: " + sliceZone);
+                        zone = sliceZone;
+                    }
+                    Console.WriteLine($"slice {slice.Index(),4} {kind,-20} {Lanes(slice)}");
+                }
+            }
+        }
+
+        MainPlayer player = MainPlayer.Instance;
+        if (player != null)
+        {
+            Console.WriteLine($"player at row {player.SliceIndex()}, lane {player.GroundPosition().x:0.#}, health {player.health}, dead {player.IsDead()}");
+        }
+        Console.WriteLine($"frames {frames}, time {Time.time:0.0}s, level loads {Host.levelLoads}, sounds {Host.sounds.Count}, errors {Host.errors.Count}");
+        foreach (string error in new HashSet<string>(Host.errors))
+        {
+            Console.WriteLine("  error: " + error);
+        }
+        Console.WriteLine("exceptions logged: " + Host.exceptions.Count);
+        return 0;
+    }
+
+    // Walkable lanes as '.', blocked as '#', death lanes as '~'.
+    static string Lanes(Slice slice)
+    {
+        char[] lanes = new char[10];
+        for (int x = 0; x < 10; x++)
+        {
+            lanes[x] = slice.DeathAt(x) ? '~' : slice.WalkableAt(x) ? '.' : '#';
+        }
+        return new string(lanes);
+    }
+
+    static int menuStep;
+
+    // The scripted controller: up to the hero list, scroll it, back down, right to credits, left to
+    // play, and press Action1 there.
+    static void Menu(int frame)
+    {
+        Vector2[] pushes = { Vector2.up, Vector2.right, -Vector2.up, Vector2.right, -Vector2.right };
+        InControl.InputDevice device = InControl.InputManager.ActiveDevice;
+        if (frame % 10 != 5)
+        {
+            device.LeftStick.Set(Vector2.zero);
+            device.Action1.Set(false);
+            return;
+        }
+        if (menuStep < pushes.Length)
+        {
+            device.LeftStick.Set(pushes[menuStep]);
+            Console.WriteLine("menu: stick " + pushes[menuStep]);
+        }
+        else
+        {
+            device.Action1.Set(true);
+            Console.WriteLine("menu: Action1");
+        }
+        menuStep++;
+    }
+
+    // Forward when the next row has footing in this lane (ground, or a floater over a death lane),
+    // else sideways toward the nearest lane that has it.
+    static void Autopilot(MainPlayer player)
+    {
+        if (player.IsDead())
+        {
+            return;
+        }
+        Slice next = MapGenerator.Instance.SliceAt(player.SliceIndex() + 1);
+        if (next == null)
+        {
+            return;
+        }
+        float x = player.GroundPosition().x;
+        int lane = (int)Mathf.Round(x);
+        if (Footing(next, x) && player.Hop(Direction.Forward))
+        {
+            return;
+        }
+        Slice here = player.curSlice();
+        for (int d = 1; d < 10; d++)
+        {
+            foreach (int side in new[] { -1, 1 })
+            {
+                int target = lane + d * side;
+                if (target >= 0 && target < 10 && Footing(next, target))
+                {
+                    if (here.FloaterAt(x) == null && here.WalkableAt(lane + side) && !here.DeathAt(lane + side))
+                    {
+                        player.Hop(side < 0 ? Direction.Left : Direction.Right);
+                    }
+                    return;
+                }
+            }
+        }
+    }
+
+    static bool Footing(Slice slice, float x)
+    {
+        int lane = (int)Mathf.Round(x);
+        return slice.FloaterAt(x, 0.3f) != null || (slice.WalkableAt(lane) && !slice.DeathAt(lane));
+    }
+}
