@@ -36,7 +36,9 @@ public static class Scenes
 
         GameObject player = Make("Player", null, new Vector3(4, 0, 0));
         player.layer = 8;
-        player.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.8f);
+        BoxCollider body = player.AddComponent<BoxCollider>();
+        body.center = new Vector3(0, 0.5f, 0);
+        body.size = new Vector3(0.8f, 1.0f, 0.8f);
         player.AddComponent<Rigidbody>().isKinematic = true;
         player.AddComponent<MainPlayer>();
 
