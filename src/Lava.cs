@@ -451,17 +451,17 @@ public class Lava : Slice
 			switch(span.width)
 			{
 			case 1:
-				obstacle = slice.createSpecialObstacle(dockSide ? span.startIndex + span.width - 1 : span.startIndex, 0, 0, dockSide);
+				obstacle = slice.createSpecialObstacle(dockSide ? span.startIndex + span.width - 1 : span.startIndex, 0, 0, dockSide, true);
 				
 				colorable = obstacle.GetComponent<Colorable>();
 				break;
 			case 2:
-				obstacle = slice.createSpecialObstacle(dockSide ? span.startIndex + span.width - 1 : span.startIndex, 1, 0, dockSide);
+				obstacle = slice.createSpecialObstacle(dockSide ? span.startIndex + span.width - 1 : span.startIndex, 1, 0, dockSide, true);
 				
 				colorable = obstacle.GetComponent<Colorable>();
 				break;
 			case 3:
-				obstacle = slice.createSpecialObstacle(dockSide ? span.startIndex + span.width - 1 : span.startIndex, 2, 0, dockSide);
+				obstacle = slice.createSpecialObstacle(dockSide ? span.startIndex + span.width - 1 : span.startIndex, 2, 0, dockSide, true);
 				
 				colorable = obstacle.GetComponent<Colorable>();
 				break;
