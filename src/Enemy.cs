@@ -137,13 +137,13 @@ public class Enemy : MonoBehaviour
                 {
                     case DestructionEffect.Electricity:
                         Electrify();
-                        break;
+                        goto default;
                     case DestructionEffect.Fire:
                         Burn();
-                        break;
+                        goto default;
                     case DestructionEffect.Laser:
                         Melt();
-                        break;
+                        goto default;
                     default:
                         explode(force, effect, false);
                         break;

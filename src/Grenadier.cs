@@ -84,9 +84,9 @@ public class Grenadier : Enemy {
 	/// warning period passes before the throw starts.
 	/// </summary>
 	private IEnumerator WarnAndThrow(float distance) {
-		yield return new WaitForSeconds(secondaryAttackWarningPeriod * 0.25f);
+		yield return new WaitForSeconds(primaryAttackWarningPeriod * 0.25f);
 		Warn();
-		yield return new WaitForSeconds(secondaryAttackWarningPeriod * 0.75f);
+		yield return new WaitForSeconds(primaryAttackWarningPeriod * 0.75f);
 		Throw(distance);
 	}
 	

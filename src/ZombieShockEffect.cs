@@ -8,8 +8,7 @@ public class ZombieShockEffect : MonoBehaviour
 	public static void Create(Transform t)
 	{
 		GameObject obj = PrefabFactory.Instance.CreateZombieShockEffect();
-		obj.transform.parent = t;
-		obj.transform.localPosition = Vector3.zero;
+		obj.transform.position = t.position;   // not parented: the zombie it marks is removed this frame
 		Destroy(obj, obj.GetComponent<ZombieShockEffect>().duration);
 	}
 }
