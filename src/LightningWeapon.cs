@@ -90,7 +90,7 @@ public class LightningWeapon : Weapon
                 hits.Remove(closest);
             }
 
-            LightningEffect.Create(visualOrigin, target, Mathf.Max(tracerDuration, 0.05f), tracerStartColor, tracerStartColor);
+            LightningEffect.Create(visualOrigin, target, Mathf.Max(tracerDuration, 0.05f), tracerStartColor, tracerEndColor);
         }
 
         return --ammo <= 0;

@@ -31,6 +31,9 @@ public class Weapon : MonoBehaviour {
 	/// <param name="p">The Player.</param>
 	public void StartHolding(MainPlayer p)
 	{
+		GameObject model = Instantiate(playerWeaponObject, p.transform.position, p.transform.rotation) as GameObject;
+		model.transform.parent = p.transform;
+		playerWeaponModel = model.GetComponent<PlayerWeaponModel>();
 	}
 
 	/// <summary>
