@@ -8,7 +8,7 @@ public class Car : Obstacle {
 	float nextHonkTime;
 	public Object explosionObject;
 	public Object tireGib;
-	protected float speed;
+	public float speed;
 
 	/// <summary>
 	/// Any trigger carrying an Explosion sets the car off, so explosions can chain from car to car.

@@ -1,2 +1,2 @@
-/// <summary>How hard a hit on an obstacle is, weakest first (see Obstacle.breaksAt).</summary>
+/// <summary>How hard a hit on an obstacle is, weakest first.</summary>
 public enum ImpactStrength { Low, High, All }

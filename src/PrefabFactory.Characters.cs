@@ -97,9 +97,7 @@ public partial class PrefabFactory
 		Gun(gunner);
 		sandGunnerPrefab = gunner.gameObject;
 
-		// Grenadier's throw waits on secondaryAttackWarningPeriod (Grenadier.cs:87): all three warnings agree.
 		Grenadier grenadier = NewEnemy<Grenadier>("Grenadier", 1f, 1, 1.5f, 3.5f, 1f, "idle", "windup", "throw");
-		grenadier.attackWarningPeriod = grenadier.secondaryAttackWarningPeriod = grenadier.primaryAttackWarningPeriod;
 		grenadier.handTransform = Part("Hand", grenadier.transform, new Vector3(0f, 1.2f, 0.2f)).transform;
 		grenadierPrefab = grenadier.gameObject;
 
@@ -155,7 +153,7 @@ public partial class PrefabFactory
 		e.maxPrimaryAttackPeriod = e.maxSecondaryAttackPeriod = 3.5f;
 		e.minPrimaryAttackRange = minRange;
 		e.maxPrimaryAttackRange = maxRange;
-		e.primaryAttackWarningPeriod = e.secondaryAttackWarningPeriod = warning;
+		e.primaryAttackWarningPeriod = warning;
 		string s = name.ToLower();
 		e.hopSound = Sound(s + "Hop");
 		e.landingSound = Sound(s + "Land");
@@ -220,7 +218,6 @@ public partial class PrefabFactory
 		BeamHero hero = NewHero<BeamHero>(name, damage, range, period, effect);
 		hero.primaryAttackEffect = beamPrefab;
 		hero.primaryAttackPiercing = piercing;
-		hero.impactStrength = ImpactStrength.Low;
 	}
 
 	void NewMeleeHero(string name, int damage, float range, float period, DestructionEffect effect, bool deflects)
@@ -229,7 +226,6 @@ public partial class PrefabFactory
 		hero.primaryAttackEffects = new[] { sparkPrefab };
 		hero.secondaryAttackEffects = new GameObject[0];
 		hero.canDeflectProjectiles = deflects;
-		hero.impactStrength = ImpactStrength.High;
 	}
 
 	/// <summary>A hero registered for Hero.LoadHero: clips, two attack hands, sounds (arrays never null) and two gib parts.</summary>

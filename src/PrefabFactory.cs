@@ -78,6 +78,10 @@ public partial class PrefabFactory : MonoBehaviour
         int[] fromLane = { 0, 3, 5, 7, 5, 3, 4, 1 }, toLane = { 9, 3, 5, 7, 7, 7, 5, 5 };
         for (int i = 0; i < tutorialNames.Length; i++)
             MakeSlice<Tutorial>(tutorialNames[i], tutorial, 1, fromLane[i], toLane[i]).triggers = triggers;
+        // No script places the hop trigger: the first row holds it, on lane 5 where the player is shifted.
+        GameObject hopTrigger = Node("tutorialTriggerHop", slicePrefabs["tutorialFirst"].transform, new Vector3(5, slab * 0.5f, 0));
+        Collide(hopTrigger, new Vector3(0, 0.5f, 0), cell, true);
+        hopTrigger.AddComponent<TutorialTrigger>();
 
         // Space port: two marker lights on the walled-off edge lanes.
         Kit port = NewKit("spacePort", new Color(0.35f, 0.4f, 0.5f, 1f), Pool(), Pool(), none, none);
@@ -99,7 +103,7 @@ public partial class PrefabFactory : MonoBehaviour
         MakeSlice<Desert>("desertLast", desert);
         MakeSlice<Desert>("sarlacc", desert, 2).specialPrefabs = new Object[] { Deco("sarlaccPit", 4, 0.1f) };
         MakeSlice<MammothLane>("mammothLane", desert);
-        mammothPrefab = Obst<Herder>("mammoth", new Vector3(1.8f, 1.5f, 1.8f), ImpactStrength.Low).gameObject; // walks at z + 0.5, over the lane and the blank row after it
+        mammothPrefab = Obst<Herder>("mammoth", new Vector3(1.8f, 1.5f, 1.8f), 1).gameObject; // walks at z + 0.5, over the lane and the blank row after it
 
         // Forest: tree obstacles that grow a tree (with leaves) and a bush, streams with logs, speeder bike lanes.
         GameObject leaves = Deco("leaves", 1, 0.5f);
@@ -119,7 +123,7 @@ public partial class PrefabFactory : MonoBehaviour
         MakeSlice<SpeederBikeLane>("speederBikeLane", forest);
         AudioClip[] logBumps = { Sound("logBump1"), Sound("logBump2") };
         logPrefabs = new[] { Floater("log1", 1, logBumps), Floater("log2", 2, logBumps), Floater("log3", 3, logBumps) };
-        speederBikePrefab = Obst<Herder>("speederBike", cell, ImpactStrength.Low).gameObject;
+        speederBikePrefab = Obst<Herder>("speederBike", cell, 1).gameObject;
 
         // Lava: rocks, chasms with dock pieces of width 1..3, walkway borders and pipes, flying platforms, robots.
         Kit lava = NewKit("lava", new Color(0.35f, 0.1f, 0.05f, 1f), Pool(Obst<Obstacle>("lavaRock", cell).gameObject), Pool(Deco("volcano", 1, 2f)), none, new[] { fence });
@@ -136,12 +140,12 @@ public partial class PrefabFactory : MonoBehaviour
         MakeSlice<LavaPlatforms>("lavaPlatforms", lava).specialPrefabs = pipes;
         MakeSlice<LavaFlyingPlatforms>("lavaFlyingPlatforms", lava);
         flyingLavaPlatformPrefab = Floater("flyingLavaPlatform", 1, new[] { Sound("platformBump") });
-        lavaRobotPrefab = Obst<Herder>("lavaRobot", cell, ImpactStrength.Low).gameObject;
+        lavaRobotPrefab = Obst<Herder>("lavaRobot", cell, 1).gameObject;
         teslaCoilPrefab = TeslaCoilPrefab();
 
         // Snow: rocks, a two-lane ice pocket, chasms with bridge ends of width 1..3, speeder and tonton lanes.
-        tonTonPrefab = Obst<TonTon>("tonTon", cell, ImpactStrength.Low).gameObject;
-        Obstacle pocket = Obst<Obstacle>("icePocket", new Vector3(1.9f, 1f, 0.9f), ImpactStrength.All, 0.5f);
+        tonTonPrefab = Obst<TonTon>("tonTon", cell, 1).gameObject;
+        Obstacle pocket = Obst<Obstacle>("icePocket", new Vector3(1.9f, 1f, 0.9f), 100, 0.5f);
         Shape("mesh", pocket.transform, new Vector3(0.5f, 0.5f, 0), new Vector3(2f, 1f, 1f), "icePocket");
         pocket.gameObject.AddComponent<Colorable>();
         Kit snow = NewKit("snow", new Color(0.8f, 0.88f, 0.95f, 1f), Pool(Obst<Obstacle>("snowRock", cell).gameObject, Obst<Obstacle>("iceBlock", cell).gameObject),
@@ -165,7 +169,7 @@ public partial class PrefabFactory : MonoBehaviour
         ShakeObstacle pod = Obst<ShakeObstacle>("storagePod", new Vector3(0.9f, 1.5f, 0.9f));
         AddClips(pod.gameObject, Clip("podShake", 0.5f));
         pod.shakeAudio = Sound("podShake");
-        GameObject bigCrate = Obst<Obstacle>("bigCrate", new Vector3(1.9f, 1.5f, 0.9f), ImpactStrength.All, 0.5f).gameObject;
+        GameObject bigCrate = Obst<Obstacle>("bigCrate", new Vector3(1.9f, 1.5f, 0.9f), 100, 0.5f).gameObject;
         Kit ship = NewKit("starship", Color.black, Pool(pod.gameObject, Obst<Obstacle>("smallCrate", cell).gameObject), Pool(Deco("shipExterior", 1, 2f)),
             new Object[] { floorA, floorB, hull, pod.gameObject, bigCrate, ShipShockerPrefab() }, new[] { fence });
         MakeSlice<Starship>("starship", ship);
@@ -256,17 +260,18 @@ public partial class PrefabFactory : MonoBehaviour
         return box;
     }
 
-    /// <summary>An obstacle placeholder: pivot on the ground at its first lane, a box collider on layer 10, no art.</summary>
-    private static T Obst<T>(string name, Vector3 size, ImpactStrength breaksAt = ImpactStrength.High, float offsetX = 0f) where T : Obstacle
+    /// <summary>An obstacle placeholder: pivot on the ground at its first lane, a box collider on layer 10, no art.
+    /// Health 3 outlasts a hero's shot and falls to one explosion (damage 3); 100 falls only to a walker's legs.</summary>
+    private static T Obst<T>(string name, Vector3 size, int health = 3, float offsetX = 0f) where T : Obstacle
     {
         GameObject go = Node(name, null, Vector3.zero, 10);
         Collide(go, new Vector3(offsetX, size.y * 0.5f, 0), size);
         T obstacle = go.AddComponent<T>();
-        obstacle.breaksAt = breaksAt;
+        obstacle.health = health;
         return obstacle;
     }
 
-    private static GameObject Fence(string name) { return Obst<Obstacle>(name, cell, ImpactStrength.All).gameObject; }
+    private static GameObject Fence(string name) { return Obst<Obstacle>(name, cell, 100).gameObject; }
 
     /// <summary>Scenery that blocks nothing: a drawn box from its lane rightwards over width lanes.</summary>
     private static GameObject Deco(string name, int width, float height)
@@ -308,7 +313,7 @@ public partial class PrefabFactory : MonoBehaviour
         GameObject go = Node("shipShocker", null, Vector3.zero, 10);
         Shape("mesh", go.transform, new Vector3(0, 0.9f, 0), new Vector3(0.2f, 1.8f, 0.2f), "shockerPylon");
         ShipShocker shocker = go.AddComponent<ShipShocker>();
-        shocker.breaksAt = ImpactStrength.All;
+        shocker.health = 100;
         shocker.tTransform = Node("top", go.transform, new Vector3(0, 1.6f, 0)).transform;
         shocker.bTransform = Node("bottom", go.transform, new Vector3(0, 0.2f, 0)).transform;
         shocker.lCollider = Collide(Node("leftBeam", go.transform, Vector3.zero, 26), new Vector3(-1f, 0.9f, 0), new Vector3(1.6f, 1.4f, 0.4f), true);
