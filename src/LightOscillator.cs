@@ -16,6 +16,6 @@ public class LightOscillator : MonoBehaviour
         // Child lights are looked up every frame, so lights added later are included.
         var lights = GetComponentsInChildren<Light>();
         foreach (Light light in lights)
-            light.intensity = (Mathf.Sin(Time.time * speed) + 0.5f) * magnitude + lowIntensity;
+            light.intensity = (Mathf.Sin(Time.time * speed) * 0.5f + 0.5f) * magnitude + lowIntensity;
     }
 }
