@@ -24,6 +24,7 @@ public static class Program
 
         int lastIndex = int.MinValue;
         string zone = null;
+        string playerZone = null;
         int logged = 0;
         for (int frame = 0; frame < frames; frame++)
         {
@@ -36,6 +37,8 @@ public static class Program
                 Autopilot(MainPlayer.Instance);
             }
             Host.Step();
+            Hints();
+            Ship();
 
             for (; logged < Host.log.Count; logged++)
             {
@@ -52,13 +55,18 @@ public static class Program
                     }
                     lastIndex = slice.Index();
                     string kind = slice.GetType().Name;
-                    string sliceZone = zoneOf.ContainsKey(kind) ? zoneOf[kind] : kind;
+                    string sliceZone = ZoneOf(slice);
                     if (sliceZone != zone)
                     {
                         Console.WriteLine("zone: " + sliceZone);
                         zone = sliceZone;
                     }
                     Console.WriteLine($"slice {slice.Index(),4} {kind,-20} {Lanes(slice)}");
+                }
+                if (ZoneOf(MainPlayer.Instance.curSlice()) != playerZone)
+                {
+                    playerZone = ZoneOf(MainPlayer.Instance.curSlice());
+                    Console.WriteLine($"player: enters {playerZone} at row {MainPlayer.Instance.SliceIndex()}");
                 }
             }
         }
@@ -77,6 +85,12 @@ public static class Program
         return 0;
     }
 
+    static string ZoneOf(Slice slice)
+    {
+        string kind = slice.GetType().Name;
+        return zoneOf.ContainsKey(kind) ? zoneOf[kind] : kind;
+    }
+
     // Walkable lanes as '.', blocked as '#', death lanes as '~'.
     static string Lanes(Slice slice)
     {
@@ -88,6 +102,50 @@ public static class Program
         return new string(lanes);
     }
 
+    static bool dropping, raising, starsOn, exitShut;
+    static Color sky, lastSky;
+
+    // The ship's take-off and landing as the scene shows them: rows dropping behind and rising
+    // ahead, the star particles, the ship's exit, and the background colour each time it settles.
+    static void Ship()
+    {
+        if (Host.loadedLevel != Scenes.Game || MainPlayer.Instance == null || MainPlayer.Instance.curSlice() == null)
+        {
+            return;
+        }
+        int dropped = int.MinValue, raised = int.MaxValue;
+        bool shut = false;
+        for (int i = 0; i < 20; i++)
+        {
+            Slice s = MapGenerator.Instance.SliceAtIndex(i);
+            dropped = s.transform.position.y < -1 ? Math.Max(dropped, s.Index()) : dropped;
+            raised = s.transform.position.z > s.Index() + 0.5f ? Math.Min(raised, s.Index()) : raised;
+            shut |= !s.PlayerCanProgress();
+        }
+        CameraFollow rig = UnityEngine.Object.FindObjectOfType<CameraFollow>();
+        Flag(ref dropping, dropped > int.MinValue, $"rows up to {dropped} dropped", null);
+        Flag(ref raising, raised < int.MaxValue, $"rows from {raised} raised", null);
+        Flag(ref starsOn, rig.starParticles.particleSystem.isPlaying, "stars on", "stars off");
+        Flag(ref exitShut, shut, "exit shut", "exit opened");
+        Color c = rig.transform.GetChild(1).camera.backgroundColor;
+        if (Mathf.Abs(c.r - lastSky.r) + Mathf.Abs(c.g - lastSky.g) + Mathf.Abs(c.b - lastSky.b) < 0.001f
+            && Mathf.Abs(c.r - sky.r) + Mathf.Abs(c.g - sky.g) + Mathf.Abs(c.b - sky.b) > 0.05f)
+        {
+            Console.WriteLine($"ship: background settled at {c}");
+            sky = c;
+        }
+        lastSky = c;
+    }
+
+    static void Flag(ref bool state, bool now, string on, string off)
+    {
+        if (state != now && (now ? on : off) != null)
+        {
+            Console.WriteLine("ship: " + (now ? on : off));
+        }
+        state = now;
+    }
+
     static int menuStep;
 
     // The scripted controller: up to the hero list, scroll it, back down, right to credits, left to
@@ -96,6 +154,16 @@ public static class Program
     {
         Vector2[] pushes = { Vector2.up, Vector2.right, -Vector2.up, Vector2.right, -Vector2.right };
         InControl.InputDevice device = InControl.InputManager.ActiveDevice;
+        if (frame % 10 == 6 && menuStep <= pushes.Length)
+        {
+            foreach (MenuSelectionItem item in UnityEngine.Object.FindObjectOfType<MenuControllerSupport>().GetComponentsInChildren<MenuSelectionItem>())
+            {
+                if (item.highlighted)
+                {
+                    Console.WriteLine("menu: highlighted " + item.name);
+                }
+            }
+        }
         if (frame % 10 != 5)
         {
             device.LeftStick.Set(Vector2.zero);
@@ -115,9 +183,32 @@ public static class Program
         menuStep++;
     }
 
+    static HashSet<string> hintsShown = new HashSet<string>();
+
+    static System.Reflection.FieldInfo isFlashing = typeof(UIFlasher).GetField("isFlashing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+    // Prints each tutorial hint the first time it shows: a hint object turned on, or a flasher flashing.
+    static void Hints()
+    {
+        TutorialController tutorial = UnityEngine.Object.FindObjectOfType<TutorialController>();
+        if (tutorial == null || MainPlayer.Instance == null || MainPlayer.Instance.curSlice() == null)
+        {
+            return;
+        }
+        foreach (Component hint in new Component[] { tutorial.hopGUI, tutorial.turnLeftGUI, tutorial.turnRightGUI, tutorial.shootLeftFlasher, tutorial.shootUpFlasher })
+        {
+            UIFlasher flasher = hint as UIFlasher;
+            bool showing = flasher != null ? (bool)isFlashing.GetValue(flasher) : hint.gameObject.activeSelf;
+            if (showing && hintsShown.Add(hint.name))
+            {
+                Console.WriteLine($"hint: {hint.name} shows, player at row {MainPlayer.Instance.SliceIndex()}, lane {MainPlayer.Instance.GroundPosition().x:0.#}");
+            }
+        }
+    }
+
     // Forward when the next row has footing in this lane (ground, or a floater over a death lane),
     // else sideways toward the nearest lane that has it.
-    static void Autopilot(MainPlayer player)
+    public static void Autopilot(MainPlayer player)
     {
         if (player.IsDead())
         {

@@ -84,6 +84,7 @@ public static class Scenes
         UIFlasher flasher = Add<UIFlasher>(name, parent);
         flasher.img = flasher.gameObject.AddComponent<Image>();
         flasher.normalColor = new Color(1, 1, 1, 0);
+        flasher.img.color = flasher.normalColor;
         flasher.flashingColor = Color.yellow;
         return flasher;
     }
