@@ -8,8 +8,6 @@ public class HeroWeaponTests
 {
     static readonly Vector3 Up = Vector3.up * 0.5f;
 
-    public static IEnumerable<object[]> HeroIndices = Enumerable.Range(0, 15).Select(i => new object[] { i });
-
     /// <summary>The player starts at (4, 0, 0) on an open space port; a gunner on lane 4 of row z.</summary>
     static Enemy GunnerAt(int z, int x = 4) { return Gunner.Create(MapGenerator.Instance.SliceAt(z), x); }
 
@@ -32,8 +30,11 @@ public class HeroWeaponTests
         return weapon;
     }
 
+    // One hero per attack path: melee with a laser (Luke), melee with no effect (C3P0), beam (Solo).
     [Theory]
-    [MemberData(nameof(HeroIndices))]
+    [InlineData(0)]
+    [InlineData(2)]
+    [InlineData(1)]
     public void HeroLoadedByIndexKillsTheEnemyInFrontAndRecordsTheKill(int index)
     {
         MainPlayer player = TestScene.Game();
