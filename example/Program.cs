@@ -82,7 +82,7 @@ public static class Program
             Console.WriteLine("  error: " + error);
         }
         Console.WriteLine("exceptions logged: " + Host.exceptions.Count);
-        return 0;
+        return Host.exceptions.Count == 0 ? 0 : 1;
     }
 
     static string ZoneOf(Slice slice)
