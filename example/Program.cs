@@ -128,13 +128,17 @@ public static class Program
         Flag(ref starsOn, rig.starParticles.particleSystem.isPlaying, "stars on", "stars off");
         Flag(ref exitShut, shut, "exit shut", "exit opened");
         Color c = rig.transform.GetChild(1).camera.backgroundColor;
-        if (Mathf.Abs(c.r - lastSky.r) + Mathf.Abs(c.g - lastSky.g) + Mathf.Abs(c.b - lastSky.b) < 0.001f
-            && Mathf.Abs(c.r - sky.r) + Mathf.Abs(c.g - sky.g) + Mathf.Abs(c.b - sky.b) > 0.05f)
+        if (Difference(c, lastSky) < 0.001f && Difference(c, sky) > 0.05f)
         {
             Console.WriteLine($"ship: background settled at {c}");
             sky = c;
         }
         lastSky = c;
+    }
+
+    static float Difference(Color a, Color b)
+    {
+        return Mathf.Abs(a.r - b.r) + Mathf.Abs(a.g - b.g) + Mathf.Abs(a.b - b.b);
     }
 
     static void Flag(ref bool state, bool now, string on, string off)
