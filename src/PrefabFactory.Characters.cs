@@ -80,6 +80,7 @@ public partial class PrefabFactory
 		BuildEnemyPrefabs();
 		BuildHeroPrefabs();
 		BuildPickupPrefabs();
+		SoundsManager.clips = System.Array.ConvertAll((SoundType[])System.Enum.GetValues(typeof(SoundType)), t => Sound(t.ToString().ToLower()));
 	}
 
 	void BuildEnemyPrefabs()

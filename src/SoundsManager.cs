@@ -1,13 +1,13 @@
-using System.Collections.Generic;
+using UnityEngine;
 
-/// <summary>Plays named game sounds; here it records them in played.</summary>
+/// <summary>Plays named game sounds through the engine's audio; PrefabFactory makes one clip per SoundType.</summary>
 public static class SoundsManager
 {
-    public static List<SoundType> played = new List<SoundType>();
+    public static AudioClip[] clips;
 
     public static void PlaySound(SoundType t, float volume = 1f)
     {
         if (t != SoundType.NONE)
-            played.Add(t);
+            AudioSource.PlayClipAtPoint(clips[(int)t], Vector3.zero, volume);
     }
 }

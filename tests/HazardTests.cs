@@ -45,6 +45,7 @@ public class HazardTests
         Assert.True(nearest == null);
         Assert.True(neighbour == null);
         Assert.False(far == null);
+        Assert.Contains("explosion", Host.sounds);
         Assert.Empty(Host.exceptions);
     }
 

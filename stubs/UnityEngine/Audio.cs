@@ -19,6 +19,6 @@ namespace UnityEngine {
         }
         public void Stop() { playing = false; }
         public void PlayOneShot(AudioClip c) { if (c != null) Host.sounds.Add(c.name); }
-        public static void PlayClipAtPoint(AudioClip c, Vector3 position) { if (c != null) Host.sounds.Add(c.name); }
+        public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume = 1f) { if (c != null) Host.sounds.Add(c.name); }
     }
 }
