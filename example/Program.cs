@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Starts in the menu, where a scripted controller picks Play; then hops the player forward along
-/// open lanes and prints the map as it is made. Args: [frames] [--tutorial-done] [--seed N]
+/// open lanes, firing at enemies in reach, and prints the map as it is made.
+/// Args: [frames] [--tutorial-done] [--seed N] [--hero N]
 /// </summary>
 public static class Program
 {
@@ -16,6 +17,7 @@ public static class Program
     {
         int frames = args.Length > 0 && int.TryParse(args[0], out int f) ? f : 6000;
         int seed = Array.IndexOf(args, "--seed") >= 0 ? int.Parse(args[Array.IndexOf(args, "--seed") + 1]) : 1;
+        Scenes.heroIndex = Array.IndexOf(args, "--hero") >= 0 ? int.Parse(args[Array.IndexOf(args, "--hero") + 1]) : 0;
         Host.echoLog = false;
         Host.Reset(seed);
         GameData.hasDoneTutorial = Array.IndexOf(args, "--tutorial-done") >= 0 ? 1 : 0;
@@ -32,11 +34,12 @@ public static class Program
             {
                 Menu(frame);
             }
-            else if (frame % 20 == 0 && MainPlayer.Instance != null && MainPlayer.Instance.curSlice() != null)
+            else if (MainPlayer.Instance != null && MainPlayer.Instance.curSlice() != null)
             {
-                Autopilot(MainPlayer.Instance);
+                Pilot(MainPlayer.Instance, frame);
             }
             Host.Step();
+            Kills();
             Hints();
             Ship();
 
@@ -75,6 +78,7 @@ public static class Program
         if (player != null)
         {
             Console.WriteLine($"player at row {player.SliceIndex()}, lane {player.GroundPosition().x:0.#}, health {player.health}, dead {player.IsDead()}");
+            Console.WriteLine($"hero {Name(player.GetComponentInChildren<Hero>())}, weapon held {Name(player.HeldWeapon())}, kills recorded {GameServiceManager.Instance.kills}");
         }
         Console.WriteLine($"frames {frames}, time {Time.time:0.0}s, level loads {Host.levelLoads}, sounds {Host.sounds.Count}, errors {Host.errors.Count}");
         foreach (string error in new HashSet<string>(Host.errors))
@@ -210,9 +214,20 @@ public static class Program
         }
     }
 
+    // The autopilot's turn before a frame: it notes the shocker beams that are on, then every 20
+    // frames, or at once when standing in a beam's way, fires at an enemy in reach or else hops on.
+    public static void Pilot(MainPlayer player, int frame)
+    {
+        Beams(player);
+        if ((frame % 20 == 0 || !Safe(player.curSlice(), player.GroundPosition().x)) && !Aim(player))
+        {
+            Autopilot(player);
+        }
+    }
+
     // Forward when the next row has footing in this lane (ground, or a floater over a death lane),
     // else sideways toward the nearest lane that has it.
-    public static void Autopilot(MainPlayer player)
+    static void Autopilot(MainPlayer player)
     {
         if (player.IsDead())
         {
@@ -225,7 +240,7 @@ public static class Program
         }
         float x = player.GroundPosition().x;
         int lane = (int)Mathf.Round(x);
-        if (Footing(next, x) && player.Hop(Direction.Forward))
+        if (Footing(next, x) && Safe(next, x) && player.Hop(Direction.Forward))
         {
             return;
         }
@@ -235,16 +250,100 @@ public static class Program
             foreach (int side in new[] { -1, 1 })
             {
                 int target = lane + d * side;
-                if (target >= 0 && target < 10 && Footing(next, target))
+                if (target >= 0 && target < 10 && Footing(next, target) && Safe(next, target)
+                    && here.FloaterAt(x) == null && here.WalkableAt(lane + side) && !here.DeathAt(lane + side) && Safe(here, lane + side)
+                    && player.Hop(side < 0 ? Direction.Left : Direction.Right))
                 {
-                    if (here.FloaterAt(x) == null && here.WalkableAt(lane + side) && !here.DeathAt(lane + side))
-                    {
-                        player.Hop(side < 0 ? Direction.Left : Direction.Right);
-                    }
                     return;
                 }
             }
         }
+    }
+
+    static Enemy target;
+    static string targetName;
+
+    static string Name(Component c)
+    {
+        return c == null ? "none" : c.name.Replace("(Clone)", "");
+    }
+
+    // Prints the death of the enemy the player last fired at.
+    static void Kills()
+    {
+        if (targetName != null && (target == null || target.Health() <= 0))
+        {
+            Console.WriteLine("player: killed " + targetName);
+            targetName = null;
+        }
+    }
+
+    // Presses the trigger toward an enemy in reach ahead in the player's lane or beside it in its row,
+    // and releases it otherwise. Returns whether it fired: the player holds its ground while it does.
+    static bool Aim(MainPlayer player)
+    {
+        if (player.IsDead())
+        {
+            return false;
+        }
+        Weapon weapon = player.HeldWeapon();
+        Hero hero = player.GetComponentInChildren<Hero>();
+        float range = weapon != null ? weapon.range : hero.primaryAttackRange;
+        foreach (Collider c in Physics.OverlapSphere(player.GroundPosition(), range + 0.5f, 1 << 9))
+        {
+            Enemy enemy = c.GetComponentInParent<Enemy>();
+            if (enemy == null)
+            {
+                continue;
+            }
+            Vector3 d = enemy.transform.position - player.GroundPosition();
+            bool ahead = Mathf.Abs(d.x) < 0.5f && d.z > 0.5f && d.z <= range;
+            bool beside = Mathf.Abs(d.z) < 0.5f && Mathf.Abs(d.x) > 0.5f && Mathf.Abs(d.x) <= range;
+            if (enemy.Health() > 0 && (ahead || beside))
+            {
+                Direction direction = ahead ? Direction.Forward : d.x < 0 ? Direction.Left : Direction.Right;
+                if (target != enemy)
+                {
+                    target = enemy;
+                    targetName = $"{Name(enemy)} at row {enemy.transform.position.z:0}, lane {enemy.transform.position.x:0} with {(weapon != null ? Name(weapon) : Name(hero))}";
+                    Console.WriteLine($"player: fires {direction} at {targetName}");
+                }
+                player.TriggerDown(direction);
+                return true;
+            }
+        }
+        player.TriggerUp();
+        return false;
+    }
+
+    static Dictionary<Collider, float> beamOnAt = new Dictionary<Collider, float>();
+
+    // Notes the last time each ship shocker beam near the player was seen on (only enabled colliders
+    // are found).
+    static void Beams(MainPlayer player)
+    {
+        foreach (Collider c in Physics.OverlapSphere(player.GroundPosition(), 30f, 1 << 26))
+        {
+            if (c.GetComponentInParent<ShipShocker>() != null)
+            {
+                beamOnAt[c] = Time.time;
+            }
+        }
+    }
+
+    // A cell is unsafe while a shocker beam that reaches it is on, and from a second after it went
+    // off until it next fires: a beam stays off for its cool down.
+    static bool Safe(Slice slice, float x)
+    {
+        Bounds cell = new Bounds(new Vector3(x, slice.SurfaceHeight() + 0.5f, slice.Index()), new Vector3(0.8f, 1f, 0.8f));
+        foreach (KeyValuePair<Collider, float> beam in beamOnAt)
+        {
+            if (beam.Key != null && beam.Key.bounds.Intersects(cell) && (beam.Key.enabled || Time.time - beam.Value > 1f))
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     static bool Footing(Slice slice, float x)

@@ -10,6 +10,9 @@ public static class Scenes
     public const string Menu = "menu";
     public const string Game = "game";
 
+    /// <summary>The hero the game scene's player carries.</summary>
+    public static int heroIndex;
+
     public static void Register()
     {
         Host.RegisterScene(Menu, BuildMenu);
@@ -31,6 +34,11 @@ public static class Scenes
 
     public static void BuildGame()
     {
+        // The project's layer settings: the ship's take-off and landing triggers (layer 2) meet only the player (layer 8).
+        for (int layer = 0; layer < 32; layer++)
+        {
+            Physics.IgnoreLayerCollision(2, layer, layer != 8);
+        }
         Add<PrefabFactory>("PrefabFactory");
         Add<MapGenerator>("MapGenerator");
 
@@ -40,7 +48,7 @@ public static class Scenes
         body.center = new Vector3(0, 0.5f, 0);
         body.size = new Vector3(0.8f, 1.0f, 0.8f);
         player.AddComponent<Rigidbody>().isKinematic = true;
-        player.AddComponent<MainPlayer>();
+        player.AddComponent<MainPlayer>().heroIndex = heroIndex;
 
         // The camera rig: the game camera wakes first, then the background camera.
         GameObject rig = Make("CameraRig", null, new Vector3(4, 10, -8));

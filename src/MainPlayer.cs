@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The player: starts the run, hops one lane or row at a time and keeps the map rolling ahead of it.
+/// The player: starts the run, carries its hero and weapon, hops one lane or row at a time and keeps
+/// the map rolling ahead of it.
 /// </summary>
 public class MainPlayer : MonoBehaviour
 {
@@ -10,6 +11,10 @@ public class MainPlayer : MonoBehaviour
     public int health = 3;
     public float hopSpeed = 5.0f;
     public float hopHeight = 0.5f;
+    public int heroIndex = 0;
+
+    // Shots leave from the middle of the player's body.
+    static readonly Vector3 attackOffset = Vector3.up * 0.5f;
 
     private Vector3 groundPosition;
     private Vector3 groundTarget;
@@ -21,6 +26,10 @@ public class MainPlayer : MonoBehaviour
     private StarshipConveyor conveyor;
     private bool hasStarted;
     private bool isDead;
+    private Hero hero;
+    private Weapon weapon;
+    private bool triggerDown;
+    private Vector3 aim;
 
     void Awake()
     {
@@ -34,6 +43,55 @@ public class MainPlayer : MonoBehaviour
         slice = targetSlice = MapGenerator.Instance.SliceAt(groundPosition.z);
         groundPosition.y = groundTarget.y = slice.SurfaceHeight();
         transform.position = groundPosition;
+
+        hero = Hero.LoadHero(heroIndex, transform.position, transform.rotation);
+        hero.transform.parent = transform;
+        foreach (Object startPickup in hero.startPickups)
+        {
+            Pickup pickup = ((GameObject)Instantiate(startPickup)).GetComponent<Pickup>();
+            Hold(pickup.weapon);
+            Destroy(pickup.gameObject);
+        }
+    }
+
+    /// <summary>Holds a weapon, discarding the one already held.</summary>
+    private void Hold(Weapon newWeapon)
+    {
+        if (weapon != null)
+        {
+            weapon.Discard();
+        }
+        weapon = newWeapon;
+        weapon.transform.parent = transform;
+        weapon.StartHolding(this);
+    }
+
+    /// <summary>Pulls the trigger of the held weapon, or else the hero's, aimed one way.</summary>
+    public void TriggerDown(Direction direction)
+    {
+        aim = StepOf(direction);
+        triggerDown = true;
+        if (weapon != null)
+        {
+            weapon.TriggerDown();
+        }
+        else
+        {
+            hero.TriggerDown();
+        }
+    }
+
+    public void TriggerUp()
+    {
+        triggerDown = false;
+        if (weapon != null)
+        {
+            weapon.TriggerUp();
+        }
+        else
+        {
+            hero.TriggerUp();
+        }
     }
 
     void Update()
@@ -42,17 +100,33 @@ public class MainPlayer : MonoBehaviour
         {
         }
 
+        // While the trigger is down, attack each frame; the weapon and hero keep their own periods.
+        // A weapon that runs out of ammo is discarded and the trigger passes to the hero.
+        if (triggerDown && !isDead)
+        {
+            if (weapon == null)
+            {
+                hero.PrimaryAttack(attackOffset, aim);
+            }
+            else if (weapon.Attack(attackOffset, aim))
+            {
+                weapon.Discard();
+                weapon = null;
+                hero.TriggerDown();
+            }
+        }
+
         float hop = 0.0f;
         if (groundPosition != groundTarget)
         {
-            groundPosition = Vector3.MoveTowards(groundPosition, groundTarget, hopSpeed * Time.deltaTime);
+            groundPosition = Vector3.MoveTowards(groundPosition, groundTarget, hopSpeed * hero.hopSpeedMultipler * Time.deltaTime);
             if (groundPosition == groundTarget)
             {
                 Land();
             }
             else
             {
-                hop = Mathf.Sin(Mathf.PI * (1.0f - Vector3.Distance(groundPosition, groundTarget) / hopLength)) * hopHeight;
+                hop = Mathf.Sin(Mathf.PI * (1.0f - Vector3.Distance(groundPosition, groundTarget) / hopLength)) * hopHeight * hero.HopMultiplier();
             }
         }
         transform.position = groundPosition + Vector3.up * hop;
@@ -69,8 +143,7 @@ public class MainPlayer : MonoBehaviour
             return false;
         }
 
-        Vector3 step = direction == Direction.Forward ? Vector3.forward : direction == Direction.Back ? Vector3.back
-            : direction == Direction.Left ? Vector3.left : direction == Direction.Right ? Vector3.right : Vector3.zero;
+        Vector3 step = StepOf(direction);
         if (step == Vector3.zero
             || (direction == Direction.Forward && !slice.PlayerCanProgress())
             || (direction == Direction.Back && !slice.AllowBacktrack()))
@@ -100,6 +173,7 @@ public class MainPlayer : MonoBehaviour
             return false;
         }
         hopLength = Vector3.Distance(groundPosition, groundTarget);
+        hero.audio.PlayOneShot(hero.HopAudio(false));
         nextFloater = nextFloat;
         targetSlice = next;
         hasStarted = true;
@@ -130,7 +204,10 @@ public class MainPlayer : MonoBehaviour
         {
             conveyor.AddPlayer(this);
         }
-        slice.Step(groundPosition, transform.rotation);
+        if (hero.doesStep)
+        {
+            slice.Step(groundPosition, transform.rotation);
+        }
         slice.UseBackgroundColor();
 
         if (floater == null && slice.DeathAt((int)Mathf.Round(groundPosition.x)))
@@ -147,6 +224,8 @@ public class MainPlayer : MonoBehaviour
         }
         isDead = true;
         health = 0;
+        hero.audio.PlayOneShot(hero.DeathAudio());
+        hero.Die(DeathState.Crumble);
         GameCamera.DoDeathEffect();
     }
 
@@ -161,6 +240,16 @@ public class MainPlayer : MonoBehaviour
         if (health <= 0)
         {
             Die();
+        }
+    }
+
+    // A ship shocker's beam collider is enabled only while its beam is on.
+    void OnTriggerEnter(Collider other)
+    {
+        ShipShocker shocker = other.GetComponentInParent<ShipShocker>();
+        if (shocker != null && (other == shocker.lCollider || other == shocker.bCollider))
+        {
+            Damage(1, false);
         }
     }
 
@@ -181,6 +270,12 @@ public class MainPlayer : MonoBehaviour
         Shift(Vector3.right);
     }
 
+    static Vector3 StepOf(Direction direction)
+    {
+        return direction == Direction.Forward ? Vector3.forward : direction == Direction.Back ? Vector3.back
+            : direction == Direction.Left ? Vector3.left : direction == Direction.Right ? Vector3.right : Vector3.zero;
+    }
+
     public int SliceIndex()
     {
         return slice != null ? slice.Index() : (int)Mathf.Round(groundPosition.z);
@@ -199,6 +294,11 @@ public class MainPlayer : MonoBehaviour
     public Vector3 GroundTarget()
     {
         return groundTarget;
+    }
+
+    public Weapon HeldWeapon()
+    {
+        return weapon;
     }
 
     public bool HasStartedPlaying()

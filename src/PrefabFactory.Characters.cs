@@ -78,8 +78,8 @@ public partial class PrefabFactory
 		grenadePrefab.AddComponent<SphereCollider>().radius = 0.1f;
 
 		BuildEnemyPrefabs();
-		BuildHeroPrefabs();
 		BuildPickupPrefabs();
+		BuildHeroPrefabs();
 		SoundsManager.clips = System.Array.ConvertAll((SoundType[])System.Enum.GetValues(typeof(SoundType)), t => Sound(t.ToString().ToLower()));
 	}
 
@@ -251,7 +251,7 @@ public partial class PrefabFactory
 		hero.hopAudios = Sounds(s + "Hop1", s + "Hop2");
 		hero.fastHopAudios = Sounds(s + "FastHop");
 		hero.deathSound = Sound(s + "Death");
-		hero.startPickups = new Object[0];
+		hero.startPickups = name == "Soldier" ? new Object[] { pickupPrefabs[0] } : new Object[0];   // the Soldier starts with a pistol
 		hero.parts = new[] { HeroPart("Body", g.transform, 0.3f), HeroPart("Head", g.transform, 0.8f) };
 		hero.primaryAttackDamage = damage;
 		hero.primaryAttackRange = range;

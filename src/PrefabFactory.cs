@@ -195,8 +195,8 @@ public partial class PrefabFactory : MonoBehaviour
         for (int i = 3; i < 10; i++) exit[i] = Deco("exitSection" + (i - 2), 10, 2f);
         MakeSlice<Starship>("starshipExit", ship).specialPrefabs = exit;
 
-        // Take-off and landing trigger: a row-wide trigger box at its z.
-        starshipTriggerPrefab = Node("starshipTrigger", null, Vector3.zero);
+        // Take-off and landing trigger: a row-wide trigger box at its z, on the layer that meets only the player.
+        starshipTriggerPrefab = Node("starshipTrigger", null, Vector3.zero, 2);
         Collide(starshipTriggerPrefab, new Vector3(4.5f, 0.5f, 0), new Vector3(10f, 1f, 0.5f), true);
         starshipTriggerPrefab.AddComponent<StarshipTrigger>().landingSound = Sound("shipLanding");
     }

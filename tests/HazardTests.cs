@@ -130,21 +130,25 @@ public class HazardTests
     }
 
     [Fact]
-    public void ShockerBeamColliderIsOnOnlyWhileTheBeamShows()
+    public void ShockerBeamColliderIsOnOnlyWhileTheBeamShowsAndHurtsThePlayerEachTimeItComesOn()
     {
         MainPlayer player = TestScene.Game();
         Slice ship = PrefabFactory.Instance.CreateSlice("starship").GetComponent<Slice>();
-        ShipShocker left = ((GameObject)Object.Instantiate(ship.specialPrefabs[5], new Vector3(1, 0, 10), Quaternion.identity)).GetComponent<ShipShocker>();
-        ShipShocker right = ((GameObject)Object.Instantiate(ship.specialPrefabs[5], new Vector3(3, 0, 10), Quaternion.identity)).GetComponent<ShipShocker>();
+        // Pylons on lanes 2 and 4 of the player's row: the beam between them crosses lane 3.
+        ShipShocker left = ((GameObject)Object.Instantiate(ship.specialPrefabs[5], new Vector3(2, 0, 0), Quaternion.identity)).GetComponent<ShipShocker>();
+        ShipShocker right = ((GameObject)Object.Instantiate(ship.specialPrefabs[5], new Vector3(4, 0, 0), Quaternion.identity)).GetComponent<ShipShocker>();
         right.SetLeftSlave(left);
         Assert.True(player.Hop(Direction.Left));
 
-        int framesOn = 0, framesOffAfterOn = 0;
+        int framesOn = 0, framesOffAfterOn = 0, turnedOn = 0;
         for (int i = 0; i < 240; i++)
         {
+            bool wasOn = right.lCollider.enabled;
             Host.Step();
             Assert.Equal(Object.FindObjectOfType<Beam>() != null, right.lCollider.enabled);
             if (right.lCollider.enabled) framesOn++; else if (framesOn > 0) framesOffAfterOn++;
+            if (right.lCollider.enabled && !wasOn) turnedOn++;
+            Assert.Equal(3 - turnedOn, player.health);
         }
         Assert.True(framesOn > 0 && framesOffAfterOn > 0);
         Assert.False(left.lCollider.enabled || left.bCollider.enabled || right.bCollider.enabled);

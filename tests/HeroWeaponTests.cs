@@ -6,49 +6,62 @@ using Xunit;
 
 public class HeroWeaponTests
 {
-    static readonly Vector3 Up = Vector3.up * 0.5f;
+    const int Luke = 0, Solo = 1, C3P0 = 2, Soldier = 8;
 
     /// <summary>The player starts at (4, 0, 0) on an open space port; a gunner on lane 4 of row z.</summary>
     static Enemy GunnerAt(int z, int x = 4) { return Gunner.Create(MapGenerator.Instance.SliceAt(z), x); }
 
-    /// <summary>A hero loaded by index at the player, trigger down, its attack timer full.</summary>
-    static Hero ArmedHero(int index, MainPlayer player)
+    /// <summary>The game scene's player carrying a hero, trigger up, its attack timer full.</summary>
+    static MainPlayer Player(int hero, System.Action beforeStart = null)
     {
-        Hero hero = Hero.LoadHero(index, player.transform.position, Quaternion.identity);
-        hero.TriggerDown();
+        MainPlayer player = TestScene.Game(hero: hero, beforeStart: beforeStart);
         Host.Run(0.6f);
-        return hero;
+        return player;
     }
 
-    /// <summary>A pickup's weapon (0 pistol, 2 lightning gun) held by the player, trigger down, timer full.</summary>
-    static Weapon HeldWeapon(int pickup, MainPlayer player)
+    /// <summary>One shot forward: the player pulls the trigger for a frame.</summary>
+    static void FireOnce(MainPlayer player)
     {
-        Weapon weapon = PrefabFactory.Instance.CreatePickup(pickup).GetComponent<Pickup>().weapon;
-        weapon.StartHolding(player);
-        weapon.TriggerDown();
-        Host.Run(0.6f);
-        return weapon;
+        player.TriggerDown(Direction.Forward);
+        Host.Step();
+        player.TriggerUp();
     }
 
     // One hero per attack path: melee with a laser (Luke), melee with no effect (C3P0), beam (Solo).
     [Theory]
-    [InlineData(0)]
-    [InlineData(2)]
-    [InlineData(1)]
-    public void HeroLoadedByIndexKillsTheEnemyInFrontAndRecordsTheKill(int index)
+    [InlineData(Luke)]
+    [InlineData(C3P0)]
+    [InlineData(Solo)]
+    public void ThePlayersHeroKillsTheGunnerAheadAndRecordsTheKill(int hero)
     {
-        MainPlayer player = TestScene.Game();
-        Hero hero = ArmedHero(index, player);
+        MainPlayer player = Player(hero);
         Enemy enemy = GunnerAt(1);
         int kills = GameServiceManager.Instance.kills;
 
-        hero.PrimaryAttack(Up, Vector3.forward);
+        FireOnce(player);
         Host.Run(1f);
 
         Assert.True(enemy == null, "the enemy is removed");
         Assert.Equal(kills + 1, GameServiceManager.Instance.kills);
         Assert.True(UnityEngine.Object.FindObjectOfType<Beam>() == null, "the beam is gone");
         Assert.Empty(Host.exceptions);
+    }
+
+    [Fact]
+    public void TheSoldierHoldsItsStartPistolAndThePlayerKillsTheGunnerAheadWithIt()
+    {
+        MainPlayer player = Player(Soldier);
+        Weapon pistol = player.HeldWeapon();
+        Enemy enemy = GunnerAt(3);
+
+        FireOnce(player);
+        Host.Run(1f);
+
+        Assert.Equal("Pistol", pistol.name);
+        Assert.True(enemy == null, "the enemy is removed");
+        Assert.Equal(11, pistol.ammo);
+        Assert.Contains("fleshImpact", Host.sounds);
+        Assert.DoesNotContain(Host.sounds, s => s.StartsWith("soldierAttack"));
     }
 
     [Theory]
@@ -62,20 +75,11 @@ public class HeroWeaponTests
     [InlineData(false, Piercing.ALL, true, true)]
     public void ShotStopsAtTheFirstEnemyUnlessPiercingAndAtAnObstacleItCannotPierce(bool beam, Piercing piercing, bool obstacle, bool farHit)
     {
-        MainPlayer player = TestScene.Game();
-        Action fire;
+        MainPlayer player = Player(beam ? Solo : Soldier);
         if (beam)
-        {
-            BeamHero hero = (BeamHero)ArmedHero(1, player);
-            hero.primaryAttackPiercing = piercing;
-            fire = () => hero.PrimaryAttack(Up, Vector3.forward);
-        }
+            ((BeamHero)player.GetComponentInChildren<Hero>()).primaryAttackPiercing = piercing;
         else
-        {
-            Weapon pistol = HeldWeapon(0, player);
-            pistol.piercing = piercing;
-            fire = () => pistol.Attack(Up, Vector3.forward);
-        }
+            player.HeldWeapon().piercing = piercing;
         Enemy near = GunnerAt(2), far = GunnerAt(5);
         if (obstacle)
         {
@@ -84,7 +88,7 @@ public class HeroWeaponTests
             rock.transform.position = new Vector3(4f, 0.5f, 3.5f);
         }
 
-        fire();
+        FireOnce(player);
 
         Assert.True(near.Health() <= 0);
         Assert.Equal(farHit, far.Health() <= 0);
@@ -93,11 +97,13 @@ public class HeroWeaponTests
     [Fact]
     public void LightningArcsFromTheHitEnemyToANeighbourInRange()
     {
-        MainPlayer player = TestScene.Game();
-        LightningWeapon gun = (LightningWeapon)HeldWeapon(2, player);
+        // The Soldier starts with the lightning gun instead of its pistol.
+        MainPlayer player = Player(Soldier, () => ((GameObject)Resources.Load("Prefabs/Heroes/Soldier")).GetComponent<Hero>().startPickups =
+            new UnityEngine.Object[] { PrefabFactory.Instance.CreatePickup(2) });
+        LightningWeapon gun = (LightningWeapon)player.HeldWeapon();
         Enemy hit = GunnerAt(3), neighbour = GunnerAt(3, 5), away = GunnerAt(3, 8);
 
-        gun.Attack(Up, Vector3.forward);
+        FireOnce(player);
         LineRenderer bolt = UnityEngine.Object.FindObjectOfType<LightningEffect>().GetComponent<LineRenderer>();
         Assert.Equal(gun.tracerEndColor.a, bolt.endColor.a);
         Assert.True(neighbour.Health() > 0, "the arc waits its delay");
@@ -110,25 +116,25 @@ public class HeroWeaponTests
     }
 
     [Fact]
-    public void WeaponFiresOncePerPeriodWhileTheTriggerIsDownAndReportsEmptyWhenItsAmmoIsSpent()
+    public void HeldWeaponFiresOncePerPeriodWhileTheTriggerIsDownAndWhenEmptyIsDiscardedForTheHero()
     {
-        MainPlayer player = TestScene.Game();
-        Weapon pistol = HeldWeapon(0, player);
+        MainPlayer player = Player(Soldier);
+        Weapon pistol = player.HeldWeapon();
         pistol.ammo = 2;
         PlayerWeaponModel model = player.GetComponentInChildren<PlayerWeaponModel>();
 
-        pistol.TriggerUp();
-        Assert.False(pistol.Attack(Up, Vector3.forward));
+        Host.Step();
         Assert.Equal(2, pistol.ammo);
-        pistol.TriggerDown();
-        Assert.False(pistol.Attack(Up, Vector3.forward));
+        player.TriggerDown(Direction.Forward);
+        Host.Step();
         Assert.Equal(model.muzzleTransform.position, UnityEngine.Object.FindObjectOfType<LineFader>().GetComponent<LineRenderer>().positions[0]);
-        Assert.False(pistol.Attack(Up, Vector3.forward));
+        Host.Step();
         Assert.Equal(1, pistol.ammo);
         Host.Run(pistol.period);
-        Assert.True(pistol.Attack(Up, Vector3.forward), "the last round empties it");
 
-        pistol.Discard();
+        Assert.Equal(0, pistol.ammo);
+        Assert.True(player.HeldWeapon() == null, "the empty pistol is discarded");
+        Assert.True(player.GetComponentInChildren<Hero>().IsAttacking(), "the trigger passes to the hero");
         Host.Run(0.2f);
         Assert.True(model.transform.parent == null && model.transform.position.y > player.transform.position.y, "the model pops off");
         Host.Run(3f);
@@ -140,12 +146,11 @@ public class HeroWeaponTests
     [InlineData(-1f, false)]
     public void MeleeHeroDeflectsAProjectileInFrontOfIt(float z, bool deflected)
     {
-        MainPlayer player = TestScene.Game();
-        Hero luke = ArmedHero(0, player);
+        MainPlayer player = Player(Luke);
         EnemyProjectile shot = ((GameObject)UnityEngine.Object.Instantiate(PrefabFactory.Instance.EnemyBulletPrefab)).GetComponent<EnemyProjectile>();
         shot.Init(player.transform.position + new Vector3(0f, 0.5f, z), Vector3.back);
 
-        luke.PrimaryAttack(Up, Vector3.forward);
+        FireOnce(player);
 
         Assert.Equal(deflected ? 1f : -1f, shot.transform.forward.z, 3);
     }

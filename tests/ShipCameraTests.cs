@@ -15,13 +15,13 @@ public class ShipCameraTests
         return false;
     }
 
-    // Steps the game with the example's autopilot hopping the player until done, at most 20 s.
+    // Steps the game with the example's autopilot playing until done, at most 20 s.
     static void Drive(Func<bool> done)
     {
         for (float end = Time.time + 20f; !done(); Host.Step())
         {
             Assert.True(Time.time < end, "timed out");
-            if (Host.frameCount % 20 == 0) Program.Autopilot(MainPlayer.Instance);
+            Program.Pilot(MainPlayer.Instance, Host.frameCount);
         }
     }
 

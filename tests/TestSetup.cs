@@ -16,11 +16,14 @@ public static class TestScene
         GameData.gameState = GameState.GAME_PLAY;
     }
 
-    public static MainPlayer Game(bool tutorialDone = true, int seed = 1)
+    /// <summary>The game scene with the player carrying the given hero; beforeStart may change the prefabs.</summary>
+    public static MainPlayer Game(bool tutorialDone = true, int seed = 1, int hero = 0, System.Action beforeStart = null)
     {
         Empty(seed);
         GameData.hasDoneTutorial = tutorialDone ? 1 : 0;
+        Scenes.heroIndex = hero;
         Scenes.BuildGame();
+        beforeStart?.Invoke();
         Host.Step();
         return MainPlayer.Instance;
     }

@@ -120,6 +120,9 @@ namespace UnityEngine {
                     foreach (Collider c in go.GetComponents<Collider>()) if (c.enabled) list.Add(c);
             return list;
         }
+        // The project's layer collision matrix: pairs of layers that never touch.
+        static readonly bool[,] ignoredLayers = new bool[32, 32];
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore; }
         static bool InMask(Collider c, int mask) => (mask & (1 << c.gameObject.layer)) != 0;
 
         static List<RaycastHit> Cast(Vector3 origin, float radius, Vector3 direction, float maxDistance, int layerMask) {
@@ -180,6 +183,7 @@ namespace UnityEngine {
                     Collider b = all[j];
                     Rigidbody rb = b.attachedRigidbody;
                     if (ra == null && rb == null || ra == rb || rb != null && !rb.detectCollisions) continue;
+                    if (ignoredLayers[a.gameObject.layer, b.gameObject.layer]) continue;
                     if (!a.bounds.Intersects(b.bounds)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger) {
