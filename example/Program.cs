@@ -16,8 +16,8 @@ public static class Program
     public static int Main(string[] args)
     {
         int frames = args.Length > 0 && int.TryParse(args[0], out int f) ? f : 6000;
-        int seed = Array.IndexOf(args, "--seed") >= 0 ? int.Parse(args[Array.IndexOf(args, "--seed") + 1]) : 1;
-        Scenes.heroIndex = Array.IndexOf(args, "--hero") >= 0 ? int.Parse(args[Array.IndexOf(args, "--hero") + 1]) : 0;
+        int seed = Option(args, "--seed", 1);
+        Scenes.heroIndex = Option(args, "--hero", 0);
         Host.echoLog = false;
         Host.Reset(seed);
         GameData.hasDoneTutorial = Array.IndexOf(args, "--tutorial-done") >= 0 ? 1 : 0;
@@ -87,6 +87,13 @@ public static class Program
         }
         Console.WriteLine("exceptions logged: " + Host.exceptions.Count);
         return Host.exceptions.Count == 0 ? 0 : 1;
+    }
+
+    // The number after a named argument, or the default without one.
+    static int Option(string[] args, string name, int otherwise)
+    {
+        int at = Array.IndexOf(args, name);
+        return at >= 0 ? int.Parse(args[at + 1]) : otherwise;
     }
 
     static string ZoneOf(Slice slice)
