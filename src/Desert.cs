@@ -102,6 +102,7 @@ public class Desert : Slice
                 hasSarlacc = false;
                 return CreateRocks(index, previousTraversability);
             }
+            startSarlacc = false;
         }
 
         if (startSarlacc)

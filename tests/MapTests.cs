@@ -90,6 +90,21 @@ public class MapTests
     }
 
     [Fact]
+    public void APitStartAskedForWhileAPitRunsContinuesItsColumns()
+    {
+        TestScene.Game();
+        bool[] leftOpen = Enumerable.Range(0, 10).Select(x => x < 2).ToArray();
+        bool[] allOpen = Enumerable.Repeat(true, 10).ToArray();
+
+        Slice first = Desert.CreateSarlacc(1000, leftOpen, true);
+        Slice next = Desert.CreateSarlacc(1001, allOpen, true);
+
+        Assert.Equal(4, Enumerable.Range(0, 10).Count(first.DeathAt));
+        Assert.All(Enumerable.Range(0, 10), x => Assert.Equal(first.DeathAt(x), next.DeathAt(x)));
+        Assert.Empty(Host.exceptions);
+    }
+
+    [Fact]
     public void TheStarshipNeverLandsOnThePlanetItLastLandedOn()
     {
         List<string> landings = Rolled().Where(s => s.name.EndsWith("First(Clone)")).Select(s => s.kind).ToList();
