@@ -40,16 +40,14 @@ public class LavaFlyingPlatforms : Liquid
 			}
 		}
 		
-		// If only the right half is reachable the slice is set to move left. The later branches
-		// can still override this.
+		// If only the right half is reachable the slice is set to move left.
 		if (minX >= slice.traversability.Length / 2)
 		{
 			slice.direction = false;
 		}
-		
 		// If only the left half is reachable it moves right. Otherwise the direction is forced to
 		// flip after 2 same-direction slices, or else chosen at random.
-		if (maxX < slice.traversability.Length / 2)
+		else if (maxX < slice.traversability.Length / 2)
 		{
 			slice.direction = true;
 		}
@@ -125,6 +123,10 @@ public class LavaFlyingPlatforms : Liquid
 		if (lastDir == slice.direction)
 		{
 			numSameDir++;
+		}
+		else
+		{
+			numSameDir = 0;
 		}
 		lastDir = slice.direction;
 		

@@ -115,6 +115,8 @@ public class Water : Liquid {
 		// choice is flipped.
 		if (lastDir == newSlice.direction)
 			numSameDir++;
+		else
+			numSameDir = 0;
 		lastDir = newSlice.direction;
 
 		return newSlice;

@@ -92,6 +92,16 @@ public class MovingLaneTests
     }
 
     [Fact]
+    public void AFlyingPlatformRowWhoseOpenLanesAreAllOnTheRightMovesLeft()
+    {
+        TestScene.Game(true, 2);
+        bool[] rightHalf = { false, false, false, false, false, true, true, true, true, true };
+
+        for (int i = 0; i < 4; i++)
+            Assert.False(((Liquid)LavaFlyingPlatforms.Create(30 + i, true, rightHalf)).Direction());
+    }
+
+    [Fact]
     public void ASpeederLanesSpeederCrossesTheRowAndIsParkedAgain()
     {
         TestScene.Game(true, 4);
