@@ -80,7 +80,7 @@ public class StarshipConveyor : Slice {
         float oR = Mathf.Round(oX);
         // Snaps x by the fraction the tread has moved; e.g. offset x 3.3 rounds to 3, giving x +
         // 0.7.
-        return new Vector3(target.x + (1 - (oR - oX)), target.y, target.z);
+        return new Vector3(target.x + (1 - (oX - oR)), target.y, target.z);
     }
 
     /// <summary>

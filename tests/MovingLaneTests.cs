@@ -137,6 +137,9 @@ public class MovingLaneTests
 
         Assert.InRange(Mathf.Abs(conveyor.gibPusher.speed), 1f, 1.5f);
         Assert.Equal(x + conveyor.gibPusher.speed, player.GroundPosition().x, 2);
+        // An obstacle snaps by the tread's fraction: offset x 3.3 gives x + 0.7.
+        typeof(StarshipConveyor).GetField("positionOffset", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(conveyor, 0.3f);
+        Assert.Equal(3.7f, conveyor.OffsetTarget(new Vector3(3, 0, 1)).x, 3);
         Assert.Empty(Host.exceptions);
     }
 }
