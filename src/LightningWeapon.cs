@@ -69,7 +69,7 @@ public class LightningWeapon : Weapon
                 }
 
                 Enemy enemy = closest.collider.gameObject.GetComponent<Enemy>();
-                if (enemy != null)
+                if (enemy != null && !hitEnemies.Contains(enemy))
                 {
                     hitEnemies.Add(enemy);
 

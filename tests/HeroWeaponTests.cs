@@ -101,7 +101,8 @@ public class HeroWeaponTests
         MainPlayer player = Player(Soldier, () => ((GameObject)Resources.Load("Prefabs/Heroes/Soldier")).GetComponent<Hero>().startPickups =
             new UnityEngine.Object[] { PrefabFactory.Instance.CreatePickup(2) });
         LightningWeapon gun = (LightningWeapon)player.HeldWeapon();
-        Enemy hit = GunnerAt(3), neighbour = GunnerAt(3, 5), away = GunnerAt(3, 8);
+        Enemy hit = GunnerAt(3), neighbour = GunnerAt(3, 5), away = GunnerAt(3, 8), behind = GunnerAt(4);
+        behind.health = 3;
 
         FireOnce(player);
         LineRenderer bolt = UnityEngine.Object.FindObjectOfType<LightningEffect>().GetComponent<LineRenderer>();
@@ -111,6 +112,7 @@ public class HeroWeaponTests
 
         Assert.True(hit.Health() <= 0 && neighbour.Health() <= 0);
         Assert.Equal(1, away.Health());
+        Assert.Equal(2, behind.Health());
         Assert.True(UnityEngine.Object.FindObjectOfType<LightningEffect>() == null, "the bolts are gone");
         Assert.Empty(Host.exceptions);
     }
