@@ -745,8 +745,9 @@ public class Slice : MonoBehaviour
 		{
 			List<int> span = acceptableSpans[UnityEngine.Random.Range(0, acceptableSpans.Count)];
 
-			// Random.Range with ints excludes the upper bound.
-			int chosenStart = UnityEngine.Random.Range(0, span.Count - preferredLength);
+			// Random.Range with ints excludes the upper bound, so + 1 lets the run end on the span's
+			// last lane.
+			int chosenStart = UnityEngine.Random.Range(0, span.Count - preferredLength + 1);
 
 			result.startIndex = span[chosenStart];
 			result.width = preferredLength;
@@ -810,7 +811,7 @@ public class Slice : MonoBehaviour
 		{
 			List<int> span = acceptableSpans[UnityEngine.Random.Range(0, acceptableSpans.Count)];
 
-			int chosenStart = UnityEngine.Random.Range(0, span.Count - preferredLength);
+			int chosenStart = UnityEngine.Random.Range(0, span.Count - preferredLength + 1);
 
 			result.startIndex = span[chosenStart];
 			result.width = preferredLength;
@@ -872,7 +873,7 @@ public class Slice : MonoBehaviour
 		{
 			List<int> span = acceptableSpans[UnityEngine.Random.Range(0, acceptableSpans.Count)];
 
-			int chosenStart = UnityEngine.Random.Range(0, span.Count - preferredLength);
+			int chosenStart = UnityEngine.Random.Range(0, span.Count - preferredLength + 1);
 
 			result.startIndex = span[chosenStart];
 			result.width = preferredLength;
@@ -1077,7 +1078,7 @@ public class Slice : MonoBehaviour
 					{
 						// A false mask entry leaves that position with neither a fence nor an
 						// opening.
-						if (mask != null && !mask[i]) { continue; }
+						if (mask != null && i >= 0 && i < walkability.Length && !mask[i]) { continue; }
 						if (i == start)
 						{
 							createFenceObstacle(i, 1, 0);
@@ -1100,7 +1101,7 @@ public class Slice : MonoBehaviour
 				{
 					for (int i = start; i < end; i++)
 					{
-						if (mask != null && !mask[i]) { continue; }
+						if (mask != null && i >= 0 && i < walkability.Length && !mask[i]) { continue; }
 						if (i != walkability.Length / 2 - 1 && i != walkability.Length / 2)
 						{
 							createFenceObstacle(i, 0, 0);
@@ -1118,7 +1119,7 @@ public class Slice : MonoBehaviour
 				{
 					for (int i = start; i < end; i++)
 					{
-						if (mask != null && !mask[i]) { continue; }
+						if (mask != null && i >= 0 && i < walkability.Length && !mask[i]) { continue; }
 						if (i == start)
 						{
 							createFenceObstacle(i, 1, 0);
@@ -1141,7 +1142,7 @@ public class Slice : MonoBehaviour
 				{
 					for (int i = start; i < end; i++)
 					{
-						if (mask != null && !mask[i]) { continue; }
+						if (mask != null && i >= 0 && i < walkability.Length && !mask[i]) { continue; }
 						if (i != 2 && i != 3 && i != walkability.Length - 4 && i != walkability.Length - 3)
 						{
 							createFenceObstacle(i, 0, 0);
@@ -1159,7 +1160,7 @@ public class Slice : MonoBehaviour
 				{
 					for (int i = start; i < end; i++)
 					{
-						if (mask != null && !mask[i]) { continue; }
+						if (mask != null && i >= 0 && i < walkability.Length && !mask[i]) { continue; }
 						if (i == start)
 						{
 							createFenceObstacle(i, 3, 0);
@@ -1182,7 +1183,7 @@ public class Slice : MonoBehaviour
 				{
 					for (int i = start; i < end; i++)
 					{
-						if (mask != null && !mask[i]) { continue; }
+						if (mask != null && i >= 0 && i < walkability.Length && !mask[i]) { continue; }
 						if (i != walkability.Length / 2 - 1 && i != walkability.Length / 2)
 						{
 							createFenceObstacle(i, 0, 0);
@@ -1200,7 +1201,7 @@ public class Slice : MonoBehaviour
 				{
 					for (int i = start; i < end; i++)
 					{
-						if (mask != null && !mask[i]) { continue; }
+						if (mask != null && i >= 0 && i < walkability.Length && !mask[i]) { continue; }
 						if (i == start)
 						{
 							createFenceObstacle(i, 3, 0);
@@ -1223,7 +1224,7 @@ public class Slice : MonoBehaviour
 				{
 					for (int i = start; i < end; i++)
 					{
-						if (mask != null && !mask[i]) { continue; }
+						if (mask != null && i >= 0 && i < walkability.Length && !mask[i]) { continue; }
 						if (i != 2 && i != 3 && i != walkability.Length - 4 && i != walkability.Length - 3)
 						{
 							createFenceObstacle(i, 0, 0);
@@ -1237,14 +1238,14 @@ public class Slice : MonoBehaviour
 				break;
 
 			case FencingType.Interior:
-				if (mask == null || mask[start])
+				if (mask == null || start < 0 || mask[start])
 				{
 					if (left)
 					{
 						createFenceObstacle(start, 0, -1);
 					}
 				}
-				if (mask == null || mask[end - 1])
+				if (mask == null || end - 1 >= walkability.Length || mask[end - 1])
 				{
 					if (right)
 					{
@@ -1340,7 +1341,7 @@ public class Slice : MonoBehaviour
 		// An empty array for this side means no obstacle is placed.
 		if (objArray.Length == 0) { return; }
 
-		if (x > 0 && x < walkability.Length)
+		if (x >= 0 && x < walkability.Length)
 		{
 			if (!walkability[x] || traversability[x])
 			{
@@ -1416,8 +1417,8 @@ public class Slice : MonoBehaviour
 
 	/// <summary>
 	/// Zombies appear only after slice 2: by a coin flip up to 25, always after that.
-	/// spacesSincePickup is static, so the spacing is counted across all slices. It resets only on
-	/// a 1-in-4 roll after at least 6 slices, or when a weapon is forced.
+	/// spacesSincePickup is static, so the spacing is counted across all slices. A pickup is placed,
+	/// and the count reset, only on a 1-in-4 roll after at least 6 slices, or when a weapon is forced.
 	/// </summary>
 	protected virtual void Populate(int minZombies = 0, int maxZombies = 1, bool forceWeapon = false, int pickupPos = -1)
 	{
@@ -1432,6 +1433,7 @@ public class Slice : MonoBehaviour
 		if ((UnityEngine.Random.Range(0, 4) == 0 && spacesSincePickup >= minPickupSpacing) || forceWeapon)
 		{
 			spacesSincePickup = 0;
+			addPickup(forceWeapon);
 		}
 		else
 		{
