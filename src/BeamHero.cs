@@ -63,7 +63,7 @@ public class BeamHero: Hero {
 						}
 					
 						if (primaryAttackPiercing == Piercing.NONE) {
-							end = impactOrigin + impactDirection * hit.distance;
+							end = impactOrigin + impactDirection * (hit.distance - instersectDist);
 							hitContainer = true;
 						}
 					} else if (turret != null && !hits.Contains(turret.gameObject)) {
@@ -76,7 +76,7 @@ public class BeamHero: Hero {
 						}
 						
 						if (primaryAttackPiercing == Piercing.NONE) {
-							end = impactOrigin + impactDirection * hit.distance;
+							end = impactOrigin + impactDirection * (hit.distance - instersectDist);
 							hitContainer = true;
 						}
 					} else {
@@ -90,7 +90,7 @@ public class BeamHero: Hero {
 							if (!obstacle.CanPierce(primaryAttackPiercing)) {
 								end = hit.point;
 								
-								end = impactOrigin + impactDirection * hit.distance;
+								end = impactOrigin + impactDirection * (hit.distance - instersectDist);
 								hitContainer = true;
 							}
 						}

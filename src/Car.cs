@@ -9,6 +9,7 @@ public class Car : Obstacle {
 	public Object explosionObject;
 	public Object tireGib;
 	public float speed;
+	bool exploding;
 
 	/// <summary>
 	/// Any trigger carrying an Explosion sets the car off, so explosions can chain from car to car.
@@ -25,8 +26,12 @@ public class Car : Obstacle {
 	}
 
 	public void Explode() {
-		// The blast happens 0.1 s after this call, so chained cars go off in sequence instead of
-		// all in the same frame.
+		// The blast happens 0.1 s after the first call, so chained cars go off in sequence instead
+		// of all in the same frame. Later calls add no second blast.
+		if (exploding) {
+			return;
+		}
+		exploding = true;
 		StartCoroutine("DelayAndExplode", 0.1f);
 	}
 

@@ -361,8 +361,8 @@ public class Hero : MonoBehaviour {
 
     if(hovering) {
       hoverParam += Time.deltaTime;
-      // Wrapping at 2π keeps the value bounded.
-      hoverParam %= 2.0f*Mathf.PI;
+      // Wrapping at the sine's period, 2π/hoverSpeed, keeps the value bounded without a jump.
+      hoverParam %= 2.0f*Mathf.PI/hoverSpeed;
       transform.localPosition = basePos+Vector3.up*hoverMagnitude*Mathf.Sin(hoverParam*hoverSpeed);
     }
 

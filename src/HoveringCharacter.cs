@@ -26,7 +26,7 @@ public class HoveringCharacter : Character {
 
     if(hovering) {
       hoverParam += Time.deltaTime;
-      hoverParam %= 2.0f*Mathf.PI;
+      hoverParam %= 2.0f*Mathf.PI/hoverSpeed;
       transform.localPosition = basePos+Vector3.up*hoverMagnitude*Mathf.Sin(hoverParam*hoverSpeed);
     }
   }

@@ -80,7 +80,7 @@ public class InstantWeapon : Weapon {
             }
             PlayFleshImpactSound();
             if(piercing == Piercing.NONE) {
-              endPoint = visualOrigin+shootDirection*nextHit.distance;
+              endPoint = visualOrigin+shootDirection*(nextHit.distance-traversedDist);
               stopShot = true;
             }
           } else {
@@ -94,7 +94,7 @@ public class InstantWeapon : Weapon {
               if(!obstacle.CanPierce(piercing)) {
                 // should be the last thing that we hit
                 endPoint = nextHit.point;
-                endPoint = visualOrigin+shootDirection*nextHit.distance;
+                endPoint = visualOrigin+shootDirection*(nextHit.distance-traversedDist);
                 stopShot = true;
               }
             }

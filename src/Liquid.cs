@@ -129,6 +129,7 @@ public class Liquid : Slice
 			else
 			{
 				// With no floater made, it tries again 10 seconds later.
+				timeSinceLastFloater = 0.0f;
 				timeUntilNextFloater = 10;
 			}
 		}

@@ -37,10 +37,9 @@ public class TutorialGUI : MonoBehaviour {
 	
 		if (sideToSide)
 		{
-			// Sin takes radians, so wrapping at 360 is not a whole period and the sway jumps
-			// slightly at the wrap. Sin minus 0.5 centres the sway left of basePos, from -1.5 to
-			// 0.5 times the distance.
-			sideToSideParam = (sideToSideParam + Time.deltaTime*sideToSideSpeed) % 360.0f;
+			// Sin takes radians, so wrapping at 2π is a whole period and the sway does not jump.
+			// Sin minus 0.5 centres the sway left of basePos, from -1.5 to 0.5 times the distance.
+			sideToSideParam = (sideToSideParam + Time.deltaTime*sideToSideSpeed) % (2.0f*Mathf.PI);
 			transform.position = basePos + Vector3.right * (Mathf.Sin(sideToSideParam)-0.5f) * sideToSideDist;
 		}
 		// A timer of zero means shown until hidden explicitly.
