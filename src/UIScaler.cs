@@ -12,11 +12,11 @@ public class UIScaler : MonoBehaviour
 	void Start ()
 	{
 		// Screen.dpi can report 0, which makes this width infinite so the scaling is applied.
-		float wdth = Screen.width / Screen.dpi;
+		float widthInInches = Screen.width / Screen.dpi;
 
 		RectTransform rt = GetComponent<RectTransform>();
 
-		if (wdth > largeScreenWidthInInches && rt != null) {
+		if (widthInInches > largeScreenWidthInInches && rt != null) {
 			rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, rt.rect.width * largeScreenScaleFactor);			
 			rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, rt.rect.height * largeScreenScaleFactor);	
 		}
