@@ -119,8 +119,6 @@ public class Yeti : Enemy
 	/// </summary>
 	private void Grab ()
 	{
-		Vector3 dir = transform.forward;
-
 		isAttacking = false;
 
 		RaycastHit hitInfo;
