@@ -229,9 +229,9 @@ public class Slice : MonoBehaviour
 
 			List<int> indices = chosenRegion.RandomIndices(numChosen);
 
-			foreach(var index in indices)
+			foreach(var lane in indices)
 			{
-				traversability[index] = true;
+				traversability[lane] = true;
 				leftToSet--;
 			}
 
@@ -1328,18 +1328,18 @@ public class Slice : MonoBehaviour
 			usedUniqueIndices = new List<int>();
 		}
 
-		ProbabilisticPrefab[] objArray;
+		ProbabilisticPrefab[] prefabs;
 		if (x >= 0 && x < walkability.Length)
 		{
-			objArray = innerPrefabs;
+			prefabs = innerPrefabs;
 		}
 		else
 		{
-			objArray = outerPrefabs;
+			prefabs = outerPrefabs;
 		}
 
 		// An empty array for this side means no obstacle is placed.
-		if (objArray.Length == 0) { return; }
+		if (prefabs.Length == 0) { return; }
 
 		if (x >= 0 && x < walkability.Length)
 		{
@@ -1356,10 +1356,10 @@ public class Slice : MonoBehaviour
 
 		int weightSum = 0;
 
-		for (int i = 0; i < objArray.Length; i++)
+		for (int i = 0; i < prefabs.Length; i++)
 		{
-			if (usedUniqueIndices.Contains(i) && objArray == innerPrefabs) {continue;}
-			weightSum += objArray[i].weight;
+			if (usedUniqueIndices.Contains(i) && prefabs == innerPrefabs) {continue;}
+			weightSum += prefabs[i].weight;
 		}
 
 		int randomNum = UnityEngine.Random.Range(0, weightSum);
@@ -1368,16 +1368,16 @@ public class Slice : MonoBehaviour
 		int currentSum = 0;
 		// An explicit obstacleInd overrides the weighted roll but is still range-checked against
 		// the array.
-		if (obstacleInd != -1 && obstacleInd < objArray.Length)
+		if (obstacleInd != -1 && obstacleInd < prefabs.Length)
 		{
 			chosenIndex = obstacleInd;
 		}
 		else
 		{
-			for (int i = 0; i < objArray.Length; i++)
+			for (int i = 0; i < prefabs.Length; i++)
 			{
-				if (usedUniqueIndices.Contains(i) && objArray == innerPrefabs) { continue; }
-				currentSum += objArray[i].weight;
+				if (usedUniqueIndices.Contains(i) && prefabs == innerPrefabs) { continue; }
+				currentSum += prefabs[i].weight;
 				if (randomNum < currentSum)
 				{
 					chosenIndex = i;
@@ -1391,7 +1391,7 @@ public class Slice : MonoBehaviour
 			return;
 		}
 
-		GameObject obstacle = (GameObject)Instantiate(objArray[chosenIndex].prefab);
+		GameObject obstacle = (GameObject)Instantiate(prefabs[chosenIndex].prefab);
 		obstacle.transform.position += new Vector3(x, SurfaceHeight(), index + zOffset);
 		obstacle.transform.Rotate(0, 90 * rot, 0);
 		obstacle.transform.parent = transform;
@@ -1402,7 +1402,7 @@ public class Slice : MonoBehaviour
 			colorable.Color(alternateMaterialParts[0].renderer.material);
 		}
 
-		if (objArray[chosenIndex].unique && objArray == innerPrefabs)
+		if (prefabs[chosenIndex].unique && prefabs == innerPrefabs)
 		{
 			usedUniqueIndices.Add(chosenIndex);
 		}
