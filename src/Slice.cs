@@ -148,8 +148,8 @@ public class Slice : MonoBehaviour
 	// Clients can't modify returned list
 	public bool[] Walkability()
 	{
-		var value = new bool[10];
-		for (int i = 0; i < 10; i++)
+		var value = new bool[walkability.Length];
+		for (int i = 0; i < walkability.Length; i++)
 		{
 			value[i] = walkability[i];
 		}
@@ -250,8 +250,8 @@ public class Slice : MonoBehaviour
 	// Clients cant modify traversability have to use SetTraversability
 	public bool[] Traversability()
 	{
-		var value = new bool[10];
-		for (int i = 0; i < 10; i++)
+		var value = new bool[traversability.Length];
+		for (int i = 0; i < traversability.Length; i++)
 		{
 			value[i] = traversability[i];
 		}
