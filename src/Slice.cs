@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System;
 
 public class Slice : MonoBehaviour
 {
@@ -33,7 +32,7 @@ public class Slice : MonoBehaviour
 
 			while (allIndices.Count > 0 && numIndices > 0)
 			{
-				var rand = allIndices[UnityEngine.Random.Range(0, allIndices.Count)];
+				var rand = allIndices[Random.Range(0, allIndices.Count)];
 				result.Add(rand);
 				allIndices.Remove(rand);
 				numIndices--;
@@ -94,7 +93,7 @@ public class Slice : MonoBehaviour
 
 		if (stepSounds.Length > 0)
 		{
-			AudioSource.PlayClipAtPoint(stepSounds[UnityEngine.Random.Range(0, stepSounds.Length)], pos);
+			AudioSource.PlayClipAtPoint(stepSounds[Random.Range(0, stepSounds.Length)], pos);
 		}
 	}
 
@@ -225,7 +224,7 @@ public class Slice : MonoBehaviour
 				numChosen = leftToSet - regions.Count + 1;
 			}
 
-			var chosenRegion = regions[UnityEngine.Random.Range(0, regions.Count)];
+			var chosenRegion = regions[Random.Range(0, regions.Count)];
 
 			List<int> indices = chosenRegion.RandomIndices(numChosen);
 
@@ -591,7 +590,7 @@ public class Slice : MonoBehaviour
 
 		if (validIndices.Count > 0)
 		{
-			int pos = validIndices[UnityEngine.Random.Range(0, validIndices.Count)];
+			int pos = validIndices[Random.Range(0, validIndices.Count)];
 
 			Pickup pickup;
 			if (forceWeapon)
@@ -626,7 +625,7 @@ public class Slice : MonoBehaviour
 
 		while (validIndices.Count > 0 && numZombies > 0)
 		{
-			int chosenIndex = validIndices[UnityEngine.Random.Range(0, validIndices.Count)];
+			int chosenIndex = validIndices[Random.Range(0, validIndices.Count)];
 
 			Zombie.Create(this, chosenIndex);
 
@@ -683,7 +682,7 @@ public class Slice : MonoBehaviour
 		{
 			for (int i = -5; i < end; i++)
 			{
-				createObstacle(i, rotate ? UnityEngine.Random.Range(0, 4) : 0);
+				createObstacle(i, rotate ? Random.Range(0, 4) : 0);
 			}
 		}
 
@@ -693,7 +692,7 @@ public class Slice : MonoBehaviour
 			{
 				if (!skipBorder || (i != 0 && i != walkability.Length - 1))
 				{
-					createObstacle(i, rotate ? UnityEngine.Random.Range(0, 4) : 0);
+					createObstacle(i, rotate ? Random.Range(0, 4) : 0);
 				}
 			}
 		}
@@ -743,18 +742,18 @@ public class Slice : MonoBehaviour
 
 		if (acceptableSpans.Count > 0)
 		{
-			List<int> span = acceptableSpans[UnityEngine.Random.Range(0, acceptableSpans.Count)];
+			List<int> span = acceptableSpans[Random.Range(0, acceptableSpans.Count)];
 
 			// Random.Range with ints excludes the upper bound, so + 1 lets the run end on the span's
 			// last lane.
-			int chosenStart = UnityEngine.Random.Range(0, span.Count - preferredLength + 1);
+			int chosenStart = Random.Range(0, span.Count - preferredLength + 1);
 
 			result.startIndex = span[chosenStart];
 			result.width = preferredLength;
 		}
 		else if (traversableSpans.Count > 0)
 		{
-			List<int> span = traversableSpans[UnityEngine.Random.Range(0, traversableSpans.Count)];
+			List<int> span = traversableSpans[Random.Range(0, traversableSpans.Count)];
 
 			result.startIndex = span[0];
 			result.width = span.Count;
@@ -809,16 +808,16 @@ public class Slice : MonoBehaviour
 
 		if (acceptableSpans.Count > 0)
 		{
-			List<int> span = acceptableSpans[UnityEngine.Random.Range(0, acceptableSpans.Count)];
+			List<int> span = acceptableSpans[Random.Range(0, acceptableSpans.Count)];
 
-			int chosenStart = UnityEngine.Random.Range(0, span.Count - preferredLength + 1);
+			int chosenStart = Random.Range(0, span.Count - preferredLength + 1);
 
 			result.startIndex = span[chosenStart];
 			result.width = preferredLength;
 		}
 		else if (traversableSpans.Count > 0)
 		{
-			List<int> span = traversableSpans[UnityEngine.Random.Range(0, traversableSpans.Count)];
+			List<int> span = traversableSpans[Random.Range(0, traversableSpans.Count)];
 
 			result.startIndex = span[0];
 			result.width = span.Count;
@@ -871,16 +870,16 @@ public class Slice : MonoBehaviour
 
 		if (acceptableSpans.Count > 0)
 		{
-			List<int> span = acceptableSpans[UnityEngine.Random.Range(0, acceptableSpans.Count)];
+			List<int> span = acceptableSpans[Random.Range(0, acceptableSpans.Count)];
 
-			int chosenStart = UnityEngine.Random.Range(0, span.Count - preferredLength + 1);
+			int chosenStart = Random.Range(0, span.Count - preferredLength + 1);
 
 			result.startIndex = span[chosenStart];
 			result.width = preferredLength;
 		}
 		else if (traversableSpans.Count > 0)
 		{
-			List<int> span = traversableSpans[UnityEngine.Random.Range(0, traversableSpans.Count)];
+			List<int> span = traversableSpans[Random.Range(0, traversableSpans.Count)];
 
 			result.startIndex = span[0];
 			result.width = span.Count;
@@ -918,7 +917,7 @@ public class Slice : MonoBehaviour
 
 		if (validIndices.Count > 0)
 		{
-			return validIndices[UnityEngine.Random.Range(0, validIndices.Count)];
+			return validIndices[Random.Range(0, validIndices.Count)];
 		}
 		else
 		{
@@ -940,7 +939,7 @@ public class Slice : MonoBehaviour
 
 		if (validIndices.Count > 0)
 		{
-			return validIndices[UnityEngine.Random.Range(0, validIndices.Count)];
+			return validIndices[Random.Range(0, validIndices.Count)];
 		}
 		else
 		{
@@ -962,7 +961,7 @@ public class Slice : MonoBehaviour
 
 		if (validIndices.Count > 0)
 		{
-			return validIndices[UnityEngine.Random.Range(0, validIndices.Count)];
+			return validIndices[Random.Range(0, validIndices.Count)];
 		}
 		else
 		{
@@ -988,9 +987,9 @@ public class Slice : MonoBehaviour
 
 		while (validIndices.Count > 0 && numObstacles > 0)
 		{
-			int x = validIndices[UnityEngine.Random.Range(0, validIndices.Count)];
+			int x = validIndices[Random.Range(0, validIndices.Count)];
 
-			createObstacle(x, rotate ? UnityEngine.Random.Range(0, 4) : 0, zOffset);
+			createObstacle(x, rotate ? Random.Range(0, 4) : 0, zOffset);
 
 			validIndices.Remove(x);
 			numObstacles--;
@@ -1018,9 +1017,9 @@ public class Slice : MonoBehaviour
 
 		while (validIndices.Count > 0 && numObstacles > 0)
 		{
-			int x = validIndices[UnityEngine.Random.Range(0, validIndices.Count)];
+			int x = validIndices[Random.Range(0, validIndices.Count)];
 
-			createObstacle(x, rotate ? UnityEngine.Random.Range(0, 4) : 0);
+			createObstacle(x, rotate ? Random.Range(0, 4) : 0);
 
 			validIndices.Remove(x);
 			numObstacles--;
@@ -1041,7 +1040,7 @@ public class Slice : MonoBehaviour
 
 		if (validIndices.Count > 0)
 		{
-			int x = validIndices[UnityEngine.Random.Range(0, validIndices.Count)];
+			int x = validIndices[Random.Range(0, validIndices.Count)];
 
 			createSpecialObstacle(x, ind, 0, false, false);
 
@@ -1362,7 +1361,7 @@ public class Slice : MonoBehaviour
 			weightSum += prefabs[i].weight;
 		}
 
-		int randomNum = UnityEngine.Random.Range(0, weightSum);
+		int randomNum = Random.Range(0, weightSum);
 
 		int chosenIndex = -1;
 		int currentSum = 0;
@@ -1424,13 +1423,13 @@ public class Slice : MonoBehaviour
 	{
 		if (index > 2)
 		{
-			if (index > 25 || UnityEngine.Random.Range(0, 2) == 0)
+			if (index > 25 || Random.Range(0, 2) == 0)
 			{
-				makeZombies(UnityEngine.Random.Range(minZombies, maxZombies + 1));
+				makeZombies(Random.Range(minZombies, maxZombies + 1));
 			}
 		}
 
-		if ((UnityEngine.Random.Range(0, 4) == 0 && spacesSincePickup >= minPickupSpacing) || forceWeapon)
+		if ((Random.Range(0, 4) == 0 && spacesSincePickup >= minPickupSpacing) || forceWeapon)
 		{
 			spacesSincePickup = 0;
 			addPickup(forceWeapon);
