@@ -28,7 +28,7 @@ public class Starfield : MonoBehaviour {
     //-----
     // Initialize the starfield
     void Start() {
-        nextStarTime = Time.time + Random.Range(0.0f, maxStarPeriod);
+        nextStarTime = Time.time + Random.Range(minStarPeriod, maxStarPeriod);
     }
 
     //-----
@@ -38,7 +38,7 @@ public class Starfield : MonoBehaviour {
         // away on Play.
         if(Time.time >= nextStarTime) {
             MakeStar();
-            nextStarTime = Time.time + Random.Range(0.0f, maxStarPeriod);
+            nextStarTime = Time.time + Random.Range(minStarPeriod, maxStarPeriod);
         }
     }
 
