@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,12 +24,12 @@ public class LavaPlatforms: Liquid
         LavaPlatforms slice = go.GetComponent<LavaPlatforms>();
         if (Lava.walkways.Count == 0)
         {
-            int numWalkways = UnityEngine.Random.Range(2, 3);
+            int numWalkways = Random.Range(2, 3);
             for (int i = 0; i < numWalkways; i++)
             {
                 // Starting lanes fall in 1..Length-2, so the edge columns never start a walkway.
-                int w = UnityEngine.Random.Range(1, slice.walkability.Length-1);
-                Lava.walkways.Add(new Walkway(w, UnityEngine.Random.Range(3,6)));
+                int w = Random.Range(1, slice.walkability.Length-1);
+                Lava.walkways.Add(new Walkway(w, Random.Range(3,6)));
             }
         }
         slice.index = index;
@@ -56,8 +55,8 @@ public class LavaPlatforms: Liquid
                 removeWws.Add(ww);
                 // Replacement lanes fall in 2..Length-3, so they stay further from the edges than
                 // starting lanes.
-                int newWW = UnityEngine.Random.Range(2, slice.walkability.Length - 2);
-                addWws.Add(new Walkway(newWW, UnityEngine.Random.Range(3, 6)));
+                int newWW = Random.Range(2, slice.walkability.Length - 2);
+                addWws.Add(new Walkway(newWW, Random.Range(3, 6)));
                 pipeJunctions[ww.index].back = true;
                 pipeJunctions[newWW].forward = true;
                 // A pipe is laid between the old and the new column. For example, old 2 and new 5
@@ -106,7 +105,7 @@ public class LavaPlatforms: Liquid
         slice.floaters = new List<Floater>();
         // Robots spawn one time in three, and always once two slices in a row have gone without
         // them.
-        if (UnityEngine.Random.Range(0, 3) == 0 || Lava.spacesSinceRobots > 1)
+        if (Random.Range(0, 3) == 0 || Lava.spacesSinceRobots > 1)
         {
             slice.StartRobots();
             Lava.spacesSinceRobots = 0;
@@ -120,11 +119,11 @@ public class LavaPlatforms: Liquid
     }
 
     void StartRobots() {
-        direction = UnityEngine.Random.Range(0, 2) == 0;
+        direction = Random.Range(0, 2) == 0;
         hasRobots = true;
         // The first robot comes within a second, so a new row doesn't sit empty for a full period.
-        nextRobot = Time.time + UnityEngine.Random.Range(0.0f, 1f);
-        speed = UnityEngine.Random.Range(minSpeed, maxSpeed);
+        nextRobot = Time.time + Random.Range(0.0f, 1f);
+        speed = Random.Range(minSpeed, maxSpeed);
     }
 
     protected override void Update() {
@@ -138,9 +137,9 @@ public class LavaPlatforms: Liquid
             g.Init(
                 (direction ? -5f * Vector3.right : 15f * Vector3.right) + (Vector3.forward * index) + Vector3.up * SurfaceHeight(),
                 direction ? Vector3.right : Vector3.left,
-                speed * UnityEngine.Random.Range(0.9f, 1.1f)
+                speed * Random.Range(0.9f, 1.1f)
                 );
-            nextRobot = Time.time + UnityEngine.Random.Range(minRobotPeriod, maxRobotPeriod);
+            nextRobot = Time.time + Random.Range(minRobotPeriod, maxRobotPeriod);
         }
         base.Update();
     }
@@ -148,7 +147,7 @@ public class LavaPlatforms: Liquid
 
     void AddTrooper() {
         // A gunner is placed one time in five, and only if a free index exists.
-        if (UnityEngine.Random.Range(0, 5) != 0)
+        if (Random.Range(0, 5) != 0)
             return;
         int index = GetFreeIndex(true);
         if (index == -1) {
