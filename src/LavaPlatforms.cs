@@ -133,8 +133,8 @@ public class LavaPlatforms: Liquid
 
         if (Time.time >= nextRobot) {
             GameObject go = PrefabFactory.Instance.CreateLavaRobot();
-            Herder g = go.GetComponent<Herder>();
-            g.Init(
+            Herder robot = go.GetComponent<Herder>();
+            robot.Init(
                 (direction ? -5f * Vector3.right : 15f * Vector3.right) + (Vector3.forward * index) + Vector3.up * SurfaceHeight(),
                 direction ? Vector3.right : Vector3.left,
                 speed * Random.Range(0.9f, 1.1f)
