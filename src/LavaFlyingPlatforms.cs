@@ -51,14 +51,14 @@ public class LavaFlyingPlatforms : Liquid
 		{
 			slice.direction = true;
 		}
-		else if (numSameDir >= 2)
+		else if (numSameDir >= maxSameDir)
 		{
 			slice.direction = !lastDir;
 			numSameDir = 0;
 		}
 		else
 		{
-			slice.direction = Random.Range(0, 2) == 0 ? true : false;
+			slice.direction = Random.Range(0, 2) == 0;
 		}
 		
 		// When consecutive rows move the same way, their speeds must differ by at least 0.45. This
