@@ -104,12 +104,10 @@ public class Walker : Enemy
 			shotTarget = player.GroundTarget() - Vector3.up * 0.5f;
 
 			// shoot in an arc.
-			RaycastHit hitInfo;
 			float camHeight = Mathf.Abs(headPivot.position.y - shotTarget.y);
-			float dispDist = dist;			
 			// Tilts the head by the angle from straight down to the target plus 10 degrees, e.g.
 			// height 1 and distance 1 give -90 + 45 + 10 = -35.
-			float angle = -90 + (180.0f/Mathf.PI) * Mathf.Atan(dispDist/camHeight) + 10.0f;
+			float angle = -90 + (180.0f/Mathf.PI) * Mathf.Atan(dist/camHeight) + 10.0f;
 
 
 			targetHeadRotation = Quaternion.AngleAxis(angle, Vector3.right) * baseHeadRotation; 			
