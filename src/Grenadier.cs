@@ -10,7 +10,7 @@ public class Grenadier : Enemy {
 	public static Grenadier Create(Slice slice, int x) {
 		GameObject grenadierObject = PrefabFactory.Instance.CreateGrenadier();
 		Grenadier grenadier = grenadierObject.GetComponent<Grenadier>();
-		grenadier.transform.position = new Vector3(x, slice.SurfaceHeight(), (float)slice.Index());
+		grenadier.transform.position = new Vector3(x, slice.SurfaceHeight(), slice.Index());
 		grenadier.groundPosition = grenadier.transform.position;
 		grenadier.groundTarget = grenadier.groundPosition;
 		grenadier.slice = slice;
