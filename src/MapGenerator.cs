@@ -304,11 +304,11 @@ public class MapGenerator : MonoBehaviour {
             lastChosenSliceType = SliceType.Snow_Blank;
           } else {
             // Normal slice
-            switch ((SliceType) Probability.GetWeightedChoice(new[] {
-              (int) SliceType.Snow_Rocks,
-              (int) SliceType.Snow_Chasm,
-              (int) SliceType.Snow_Speeder,
-              (int) SliceType.Snow_TonTons,
+            switch (Probability.GetWeightedChoice(new[] {
+              SliceType.Snow_Rocks,
+              SliceType.Snow_Chasm,
+              SliceType.Snow_Speeder,
+              SliceType.Snow_TonTons,
             }, new[] {
               8,
               8,
