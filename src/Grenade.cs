@@ -7,22 +7,22 @@ public class Grenade : MonoBehaviour
 	public int playerDamage = 1;
 	private bool exploded;
 
-	public static Grenade Create(Vector3 p, Quaternion r)
+	public static Grenade Create(Vector3 position, Quaternion rotation)
 	{
 		GameObject obj = PrefabFactory.Instance.CreateGrenade();
-		obj.transform.position = p;
-		obj.transform.rotation = r;
+		obj.transform.position = position;
+		obj.transform.rotation = rotation;
 		return obj.GetComponent<Grenade>();
 	}
 
-	public void AddForce(Vector3 f, ForceMode m)
+	public void AddForce(Vector3 force, ForceMode mode)
 	{
-		rigidbody.AddForce(f, m);
+		rigidbody.AddForce(force, mode);
 	}
 
-	public void AddTorque(Vector3 t)
+	public void AddTorque(Vector3 torque)
 	{
-		rigidbody.AddTorque(t);
+		rigidbody.AddTorque(torque);
 	}
 
 	void Update()
@@ -41,14 +41,14 @@ public class Grenade : MonoBehaviour
 		if (exploded)
 			return;
 		exploded = true;
-		Vector3 p = transform.position;
-		PrefabFactory.Instance.CreateExplosion().transform.position = p;
+		Vector3 position = transform.position;
+		PrefabFactory.Instance.CreateExplosion().transform.position = position;
 		MainPlayer player = MainPlayer.Instance;
 		if (player != null && !player.IsDead())
 		{
-			Vector3 d = player.GroundPosition() - p;
-			d.y = 0f;
-			if (d.magnitude < playerHitRadius)
+			Vector3 toPlayer = player.GroundPosition() - position;
+			toPlayer.y = 0f;
+			if (toPlayer.magnitude < playerHitRadius)
 				player.Damage(playerDamage, false);
 		}
 		Destroy(gameObject);
