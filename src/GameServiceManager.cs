@@ -22,9 +22,9 @@ public class GameServiceManager
         kills++;
     }
 
-    public void UnlockAchievement(AchievementType a)
+    public void UnlockAchievement(AchievementType achievement)
     {
-        unlocked.Add(a);
+        unlocked.Add(achievement);
     }
 
     public class TopScore

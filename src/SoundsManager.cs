@@ -5,9 +5,9 @@ public static class SoundsManager
 {
     public static AudioClip[] clips;
 
-    public static void PlaySound(SoundType t, float volume = 1f)
+    public static void PlaySound(SoundType sound, float volume = 1f)
     {
-        if (t != SoundType.NONE)
-            AudioSource.PlayClipAtPoint(clips[(int)t], Vector3.zero, volume);
+        if (sound != SoundType.NONE)
+            AudioSource.PlayClipAtPoint(clips[(int)sound], Vector3.zero, volume);
     }
 }

@@ -22,12 +22,12 @@ public class TutorialController : MonoBehaviour {
 	/// Does nothing if no controller is in the scene or the hint is unassigned, so a trigger can
 	/// fire in any level. Types without a case, such as Clear, are ignored.
 	/// </summary>
-	public static void ShowGUI(TutorialTriggerType tt, float showTime = 4.0f)
+	public static void ShowGUI(TutorialTriggerType triggerType, float showTime = 4.0f)
 	{
 		if (controller == null)
 			return;
 
-		switch (tt)
+		switch (triggerType)
 		{
 		case TutorialTriggerType.Hop:
 			if (controller.hopGUI != null)
@@ -54,12 +54,12 @@ public class TutorialController : MonoBehaviour {
 		}
 	}
 
-	public static void HideGUI(TutorialTriggerType tt)
+	public static void HideGUI(TutorialTriggerType triggerType)
 	{
 		if (controller == null)
 			return;
 
-		switch (tt)
+		switch (triggerType)
 		{
 		case TutorialTriggerType.Hop:
 			if (controller.hopGUI != null)
