@@ -76,11 +76,11 @@ public class StarshipConveyor : Slice {
     }
 
     public Vector3 OffsetTarget(Vector3 target) {
-        float oX = OffsetX(target.x);
-        float oR = Mathf.Round(oX);
+        float offsetX = OffsetX(target.x);
+        float roundedX = Mathf.Round(offsetX);
         // Snaps x by the fraction the tread has moved; e.g. offset x 3.3 rounds to 3, giving x +
         // 0.7.
-        return new Vector3(target.x + (1 - (oX - oR)), target.y, target.z);
+        return new Vector3(target.x + (1 - (offsetX - roundedX)), target.y, target.z);
     }
 
     /// <summary>
