@@ -39,7 +39,7 @@ public class Explosion : MonoBehaviour
 	{
 		// Each collider counts as one kind only: obstacle first, then enemy, then herder, with
 		// continue skipping the later checks.
-		Collider[] objects = Physics.OverlapSphere(transform.position, damageRadius, (int)damageLayerMask);
+		Collider[] objects = Physics.OverlapSphere(transform.position, damageRadius, damageLayerMask);
 		foreach (Collider col in objects)
 		{
 			Obstacle obstacle = col.GetComponent<Obstacle>();
