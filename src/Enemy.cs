@@ -180,10 +180,10 @@ public class Enemy : MonoBehaviour
         movementCoolDownRemaining = 0.0f;
         movementCoolingDown = true;
 
-        primaryAttackCoolDownRemaining = UnityEngine.Random.Range(minPrimaryAttackPeriod, maxPrimaryAttackPeriod);
+        primaryAttackCoolDownRemaining = Random.Range(minPrimaryAttackPeriod, maxPrimaryAttackPeriod);
         primaryAttackCoolingDown = true;
 
-        secondaryAttackCoolDownRemaining = UnityEngine.Random.Range(minSecondaryAttackPeriod, maxSecondaryAttackPeriod);
+        secondaryAttackCoolDownRemaining = Random.Range(minSecondaryAttackPeriod, maxSecondaryAttackPeriod);
         secondaryAttackCoolingDown = true;
 
         failedDirections = new List<Direction>();
@@ -346,7 +346,7 @@ public class Enemy : MonoBehaviour
                 if (groundPosition == groundTarget)
                 {
                     movementCoolingDown = true;
-                    movementCoolDownRemaining = UnityEngine.Random.Range(minHopPeriod, maxHopPeriod);
+                    movementCoolDownRemaining = Random.Range(minHopPeriod, maxHopPeriod);
 
                     if (doesStep)
                     {
@@ -418,7 +418,7 @@ public class Enemy : MonoBehaviour
             // Otherwise it moves once movement has cooled down.
             if (!primaryAttackCoolingDown || (!secondaryAttackCoolingDown && hasSecondaryAttack))
             {
-                if (UnityEngine.Random.Range(0, 9) != 0 && player.HasStartedPlaying() && !player.IsDead())
+                if (Random.Range(0, 9) != 0 && player.HasStartedPlaying() && !player.IsDead())
                 {
                     if (!Attack())
                     {
@@ -469,10 +469,10 @@ public class Enemy : MonoBehaviour
             return;
         }
 
-        Transform[] liste = GetComponentsInChildren<Transform>();
-        foreach (Transform o in liste)
+        Transform[] transforms = GetComponentsInChildren<Transform>();
+        foreach (Transform t in transforms)
         {
-            o.gameObject.layer = 27;
+            t.gameObject.layer = 27;
         }
     }
 
@@ -493,10 +493,10 @@ public class Enemy : MonoBehaviour
                 animation.Play(primaryAttackPose);
             }
             primaryAttackCoolingDown = true;
-            primaryAttackCoolDownRemaining = primaryAttackDuration + UnityEngine.Random.Range(minPrimaryAttackPeriod, maxPrimaryAttackPeriod);
+            primaryAttackCoolDownRemaining = primaryAttackDuration + Random.Range(minPrimaryAttackPeriod, maxPrimaryAttackPeriod);
 
             movementCoolingDown = true;
-            movementCoolDownRemaining = primaryAttackDuration + UnityEngine.Random.Range(minHopPeriod, maxHopPeriod);
+            movementCoolDownRemaining = primaryAttackDuration + Random.Range(minHopPeriod, maxHopPeriod);
         }
         else if (!secondaryAttackCoolingDown && hasSecondaryAttack)
         {
@@ -509,10 +509,10 @@ public class Enemy : MonoBehaviour
                 animation.Play(secondaryAttackPose);
             }
             secondaryAttackCoolingDown = true;
-            secondaryAttackCoolDownRemaining = secondaryAttackDuration + UnityEngine.Random.Range(minSecondaryAttackPeriod, maxSecondaryAttackPeriod);
+            secondaryAttackCoolDownRemaining = secondaryAttackDuration + Random.Range(minSecondaryAttackPeriod, maxSecondaryAttackPeriod);
 
             movementCoolingDown = true;
-            movementCoolDownRemaining = secondaryAttackDuration + UnityEngine.Random.Range(minHopPeriod, maxHopPeriod);
+            movementCoolDownRemaining = secondaryAttackDuration + Random.Range(minHopPeriod, maxHopPeriod);
         }
         return true;
     }
@@ -636,8 +636,6 @@ public class Enemy : MonoBehaviour
         }
         else if (slice.Index() == player.SliceIndex() && !player.IsDead())
         {
-            Vector3 playerPosition = player.transform.position;
-            float playerRelX = playerPosition.x - groundPosition.x;
             // where is the player?
 
             // first favor going back
@@ -668,7 +666,7 @@ public class Enemy : MonoBehaviour
         else
         {
             // randomly, we'll just move... i dunno what this will look like
-            int whatToDo = UnityEngine.Random.Range(0, 4);
+            int whatToDo = Random.Range(0, 4);
             if (whatToDo != 0)
             {
                 if (!failedDirections.Contains(Direction.Back))
@@ -762,7 +760,7 @@ public class Enemy : MonoBehaviour
             Quaternion torquePerturbation = Quaternion.identity;
             if (effect == DestructionEffect.Explosion)
             {
-                torquePerturbation = UnityEngine.Random.rotation;
+                torquePerturbation = Random.rotation;
             }
             gibObject.StartGibbing();
             gibObject.AddForce(torquePerturbation * force, ForceMode.Force);
@@ -782,9 +780,9 @@ public class Enemy : MonoBehaviour
             audio.PlayOneShot(hopSound);
         }
 
-        if (UnityEngine.Random.Range(0f, 1f) < moveSoundProbability && audio != null && moveSoundClips.Length > 0)
+        if (Random.Range(0f, 1f) < moveSoundProbability && audio != null && moveSoundClips.Length > 0)
         {
-            audio.PlayOneShot(moveSoundClips[UnityEngine.Random.Range(0, moveSoundClips.Length)]);
+            audio.PlayOneShot(moveSoundClips[Random.Range(0, moveSoundClips.Length)]);
         }
     }
 
