@@ -16,7 +16,7 @@ public class Melee : Enemy {
 	
 	public static Melee CreateSand(Slice slice, int x) {
 		GameObject go = PrefabFactory.Instance.CreateSandMelee();
-		Melee m = (go.GetComponent<Melee>() as Melee);
+		Melee m = go.GetComponent<Melee>();
 		// The grid has x as the column and z as the slice index.
 		m.transform.position = new Vector3(x, slice.SurfaceHeight(), slice.Index());
 		m.groundPosition = m.transform.position;
@@ -33,7 +33,7 @@ public class Melee : Enemy {
 	
 	public static Melee CreateRed(Slice slice, int x) {
 		GameObject go = PrefabFactory.Instance.CreateRedMelee();
-		Melee m = (go.GetComponent<Melee>() as Melee);
+		Melee m = go.GetComponent<Melee>();
 		m.transform.position = new Vector3(x, slice.SurfaceHeight(), slice.Index());
 		m.groundPosition = m.transform.position;
 		m.groundTarget = m.groundPosition;
@@ -57,8 +57,8 @@ public class Melee : Enemy {
         }
         Vector3 dist = player.GroundTarget() - groundPosition;
         dist.y = 0;
-        float zDist = dist.magnitude;
-        if (!primaryAttackCoolingDown && zDist > minPrimaryAttackRange && zDist < maxPrimaryAttackRange) {
+        float flatDist = dist.magnitude;
+        if (!primaryAttackCoolingDown && flatDist > minPrimaryAttackRange && flatDist < maxPrimaryAttackRange) {
 			// The cooldown covers the warning, the strike and a random pause, so a new attack
 			// can't start mid-swing.
 			primaryAttackCoolDownRemaining = primaryAttackWarningPeriod + primaryAttackDuration + Random.Range(minPrimaryAttackPeriod, maxPrimaryAttackPeriod);
@@ -111,7 +111,6 @@ public class Melee : Enemy {
     }
 
     void Hit() {
-        Vector3 fwd = transform.forward;
         isAttacking = false;
         RaycastHit ray;
         // Casts from half a unit up along the facing, out to the maximum attack range. A hit
@@ -135,93 +134,93 @@ public class Melee : Enemy {
 
 	protected override Vector3 ChooseDirection ()
 	{
-		Vector3 numerical = Vector3.zero;
+		Vector3 direction = Vector3.zero;
 		Direction dir = Direction.None;
 		// Uses the player without a null check, unlike Attack.
 		Vector3 distance = player.transform.position - (groundPosition);
 		
 		// An enemy riding a floater always tries to step back.
 		if (curFloater != null) {
-			numerical = Vector3.back;
+			direction = Vector3.back;
 			dir = Direction.Back;
 		} else if (slice.Index() == player.SliceIndex() && !player.IsDead()) {
 			if (distance.x < 0 && !failedDirections.Contains(Direction.Left)) {
-				numerical = Vector3.left;
+				direction = Vector3.left;
 				dir = Direction.Left;
 			} else if (!failedDirections.Contains(Direction.Right)) {
-				numerical = Vector3.right;
+				direction = Vector3.right;
 				dir = Direction.Right;
 			} else if (!failedDirections.Contains(Direction.Back)) {
-				numerical = Vector3.back;
+				direction = Vector3.back;
 				dir = Direction.Back;
 			} else if (!failedDirections.Contains(Direction.Forward)) {
-				numerical = Vector3.forward;
+				direction = Vector3.forward;
 				dir = Direction.Forward;
 			}
 		}
 		else if (slice.Index() < player.SliceIndex() && !player.IsDead()) {
 			if (!failedDirections.Contains(Direction.Forward)) {
-				numerical = Vector3.forward;
+				direction = Vector3.forward;
 				dir = Direction.Forward;
 			} else if (distance.x < 0 && !failedDirections.Contains(Direction.Left)) {
-				numerical = Vector3.left;
+				direction = Vector3.left;
 				dir = Direction.Left;
 			} else if (!failedDirections.Contains(Direction.Right)) {
-				numerical = Vector3.right;
+				direction = Vector3.right;
 				dir = Direction.Right;
 			} else if (!failedDirections.Contains(Direction.Back)) {
-				numerical = Vector3.back;
+				direction = Vector3.back;
 				dir = Direction.Back;
 			}
 		}
 		else if (Mathf.Round(groundPosition.x) == Mathf.Round(player.transform.position.x) && !player.IsDead()) {
 			if (!failedDirections.Contains(Direction.Back)) {
-				numerical = Vector3.back;
+				direction = Vector3.back;
 				dir = Direction.Back;
 			} else if (distance.x < 0 && !failedDirections.Contains(Direction.Left)) {
-				numerical = Vector3.left;
+				direction = Vector3.left;
 				dir = Direction.Left;
 			} else if (!failedDirections.Contains(Direction.Right)) {
-				numerical = Vector3.right;
+				direction = Vector3.right;
 				dir = Direction.Right;
 			} else if (!failedDirections.Contains(Direction.Forward)) {
-				numerical = Vector3.forward;
+				direction = Vector3.forward;
 				dir = Direction.Forward;
 			}	
 		}
 		else if (Mathf.Abs(distance.x) > Mathf.Abs(distance.z)) {
 			if (distance.x < 0 && !failedDirections.Contains(Direction.Left)) {
-				numerical = Vector3.left;
+				direction = Vector3.left;
 				dir = Direction.Left;
 			} else if (distance.x > 0 && !failedDirections.Contains(Direction.Right)) {
-				numerical = Vector3.right;
+				direction = Vector3.right;
 				dir = Direction.Right;
 			} else if (distance.z < 0 && !failedDirections.Contains(Direction.Back)) {
-				numerical = Vector3.back;
+				direction = Vector3.back;
 				dir = Direction.Back;
 			} else if (!failedDirections.Contains(Direction.Forward)) {
-				numerical = Vector3.forward;
+				direction = Vector3.forward;
 				dir = Direction.Forward;
 			}
 		}
 		else {
 			if (distance.z < 0 && !failedDirections.Contains(Direction.Back)) {
-				numerical = Vector3.back;
+				direction = Vector3.back;
 				dir = Direction.Back;
 			} else if (distance.z > 0 && !failedDirections.Contains(Direction.Forward)) {
-				numerical = Vector3.forward;
+				direction = Vector3.forward;
 				dir = Direction.Forward;
 			} else if (distance.x < 0 && !failedDirections.Contains(Direction.Left)) {
-				numerical = Vector3.left;
+				direction = Vector3.left;
 				dir = Direction.Left;
 			} else if (!failedDirections.Contains(Direction.Right)) {
-				numerical = Vector3.right;
+				direction = Vector3.right;
 				dir = Direction.Right;
 			}
 		}
 		
 		// The chosen direction is recorded as tried, including None when all four have failed.
 		failedDirections.Add(dir);
-		return numerical;
+		return direction;
 	}
 }
