@@ -68,10 +68,10 @@ public class MeleeHero : Hero {
 			} else {			
 				PlayPrimaryAttackSound();	
 				success = true;
-				Obstacle hit = ray.collider.gameObject.GetComponent<Obstacle>();
-				if (hit != null) {
-					hit.Hit(primaryAttackDamage, impactStrength);
-					if (hit is TonTon)
+				Obstacle obstacle = ray.collider.gameObject.GetComponent<Obstacle>();
+				if (obstacle != null) {
+					obstacle.Hit(primaryAttackDamage, impactStrength);
+					if (obstacle is TonTon)
 						GameServiceManager.Instance.UnlockAchievement(AchievementType.SMELLBAD);
 				}
 				if (primaryAttackEffects.Length > 0) Instantiate(primaryAttackEffects[Random.Range(0, primaryAttackEffects.Length)], ray.point, transform.rotation);							
@@ -85,9 +85,9 @@ public class MeleeHero : Hero {
 		if (canDeflectProjectiles) {
 			Collider[] projectiles = Physics.OverlapSphere(transform.position + 0.5f * transform.forward.normalized + (0.5f * Vector3.up), 0.8f, projectileLayerMask);
 			foreach (Collider c in projectiles) {
-				EnemyProjectile buli = c.gameObject.GetComponent<EnemyProjectile>();
-				if (buli != null) {
-					buli.Deflect();
+				EnemyProjectile projectile = c.gameObject.GetComponent<EnemyProjectile>();
+				if (projectile != null) {
+					projectile.Deflect();
 					success = true;
 				}
 			}
