@@ -54,11 +54,11 @@ public class TonTonLane : Slice {
             tontons.Add(herder);
 
             // Move ahead some random time
-            float nextTonTon = Random.Range(minTonTonPeriod, maxTonTonPeriod);
+            float gap = Random.Range(minTonTonPeriod, maxTonTonPeriod);
             foreach(Herder eachHerder in tontons) {
                 // Each new random gap moves every tonton already placed, so earlier ones end
                 // furthest along, spaced by a speed times gap.
-                eachHerder.transform.position += (direction ? Vector3.right : Vector3.left) * speed * nextTonTon;
+                eachHerder.transform.position += (direction ? Vector3.right : Vector3.left) * speed * gap;
             }
         }
     }
