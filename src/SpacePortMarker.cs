@@ -60,8 +60,8 @@ public class SpacePortMarker : MonoBehaviour {
 				bulbOn.SetActive(true);
 				
 				// Child objects get this marker's layer so the lit bulb renders with the marker.
-				foreach(Transform o in bulbOn.transform){
-					o.gameObject.layer = gameObject.layer;
+				foreach(Transform child in bulbOn.transform){
+					child.gameObject.layer = gameObject.layer;
 				}
 				bulbOn.layer = gameObject.layer;
 			}else{
