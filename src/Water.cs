@@ -58,10 +58,10 @@ public class Water : Liquid {
 
 		if (newSlice.direction == lastDir)
 		{
-			float sdiff = Mathf.Abs(newSlice.speed - lastSpeed);
+			float speedDiff = Mathf.Abs(newSlice.speed - lastSpeed);
 
 			// Ensure there is a decent speed difference between the two streams, so it's not choppy
-			if (sdiff < minSpeedDiff)
+			if (speedDiff < minSpeedDiff)
 			{
 				// Moves the speed minSpeedDiff away from the last speed while staying inside the
 				// speed range. Example: last speed 1.8 cannot go up to 2.25, so it becomes 1.35.
