@@ -15,9 +15,9 @@ public class Starship : Slice
         public int bend;
         public int progress;
 
-        public Hallway(int ind, int bend)
+        public Hallway(int index, int bend)
         {
-            this.index = ind;
+            this.index = index;
             this.bend = bend;
             this.progress = 0;
         }
@@ -37,7 +37,7 @@ public class Starship : Slice
     /// <summary>
     /// Shared across slices so corridors carry on from row to row; CreateExit clears it.
     /// </summary>
-    private static List<Starship.Hallway> hallways;
+    private static List<Hallway> hallways;
 
     private static int hallwayLength = 0;
 
@@ -47,59 +47,59 @@ public class Starship : Slice
         if (crates != null)
             crates.Clear();
         if (hallways == null)
-            hallways = new List<Starship.Hallway>();
-        GameObject slice1 = PrefabFactory.Instance.CreateSlice("starship");
-        Starship starship = slice1.GetComponent<Starship>();
+            hallways = new List<Hallway>();
+        GameObject obj = PrefabFactory.Instance.CreateSlice("starship");
+        Starship starship = obj.GetComponent<Starship>();
         if (hallways.Count == 0)
         {
             // Starts 1 to 3 corridors in lanes 1 to Length-2, each bending after 2 to 8 rows.
-            int num1 = Random.Range(1, 4);
-            for (int index1 = 0; index1 < num1; ++index1)
+            int hallwayCount = Random.Range(1, 4);
+            for (int i = 0; i < hallwayCount; ++i)
             {
-                int num2 = Random.Range(1, starship.walkability.Length - 1);
-                hallways.Add(new Starship.Hallway(num2, Random.Range(2, 9)));
+                int lane = Random.Range(1, starship.walkability.Length - 1);
+                hallways.Add(new Hallway(lane, Random.Range(2, 9)));
             }
         }
         starship.index = index;
-        starship.transform.position += Vector3.forward * (float)index;
-        bool[] flagArray = new bool[starship.walkability.Length];
-        for (int index1 = 0; index1 < flagArray.Length; ++index1)
-            flagArray[index1] = true;
-        for (int index1 = 1; index1 < starship.walkability.Length - 1; ++index1)
-            starship.createSpecialObstacle(index1, index % 2 != 0 ? 1 : 0, 0, false, true);
-        List<Starship.Hallway> hallwayList1 = new List<Starship.Hallway>();
-        List<Starship.Hallway> hallwayList2 = new List<Starship.Hallway>();
-        foreach (Starship.Hallway hallway in hallways)
+        starship.transform.position += Vector3.forward * index;
+        bool[] blocked = new bool[starship.walkability.Length];
+        for (int i = 0; i < blocked.Length; ++i)
+            blocked[i] = true;
+        for (int i = 1; i < starship.walkability.Length - 1; ++i)
+            starship.createSpecialObstacle(i, index % 2 != 0 ? 1 : 0, 0, false, true);
+        List<Hallway> endedHallways = new List<Hallway>();
+        List<Hallway> newHallways = new List<Hallway>();
+        foreach (Hallway hallway in hallways)
         {
-            // All flags start true, meaning blocked; a corridor lane is cleared here.
-            flagArray[hallway.index] = false;
+            // Every lane starts blocked; a corridor lane is cleared here.
+            blocked[hallway.index] = false;
             if (hallway.Progress())
             {
-                hallwayList1.Add(hallway);
-                int num = Random.Range(2, starship.walkability.Length - 2);
-                hallwayList2.Add(new Starship.Hallway(num, Random.Range(2, 9)));
+                endedHallways.Add(hallway);
+                int newLane = Random.Range(2, starship.walkability.Length - 2);
+                newHallways.Add(new Hallway(newLane, Random.Range(2, 9)));
                 // On a bend, every lane between the old lane and the new one is opened, ends
                 // included, so the turn can be walked.
-                int index1 = hallway.index > num ? num : hallway.index;
-                while (index1 <= (hallway.index >= num ? hallway.index : num))
+                int lane = hallway.index > newLane ? newLane : hallway.index;
+                while (lane <= (hallway.index >= newLane ? hallway.index : newLane))
                 {
-                    flagArray[index1] = false;
-                    ++index1;
+                    blocked[lane] = false;
+                    ++lane;
                 }
             }
         }
         // Removal and addition are deferred because the hallways list cannot change while foreach
         // runs over it.
-        foreach (Starship.Hallway hallway in hallwayList1)
+        foreach (Hallway hallway in endedHallways)
             hallways.Remove(hallway);
-        foreach (Starship.Hallway hallway in hallwayList2)
+        foreach (Hallway hallway in newHallways)
             hallways.Add(hallway);
-        for (int index1 = 1; index1 < starship.walkability.Length - 1; ++index1)
+        for (int i = 1; i < starship.walkability.Length - 1; ++i)
         {
-            if (flagArray[index1])
-                starship.createSpecialObstacle(index1, 3, Random.Range(0, 4), false, false);
+            if (blocked[i])
+                starship.createSpecialObstacle(i, 3, Random.Range(0, 4), false, false);
             else
-                starship.traversability[index1] = true;
+                starship.traversability[i] = true;
         }
         starship.createSpecialObstacle(0, 2, 0, false, true);
         starship.makeFencing(FencingType.Interior, false, null, true, true);
@@ -273,7 +273,7 @@ public class Starship : Slice
 					startWalk = (slice.walkability.Length / 2) - 1;
 					endWalk = slice.walkability.Length / 2;
 
-					GameObject shipObstacle = slice.createSpecialObstacle(0, 3, 0, false, true);
+					slice.createSpecialObstacle(0, 3, 0, false, true);
 
 					break;
 				}
@@ -384,7 +384,7 @@ public class Starship : Slice
 					startWalk = (slice.walkability.Length / 2) - 4;
 					endWalk = (slice.walkability.Length / 2) + 3;
 
-					GameObject shipObstacle2 = slice.createSpecialObstacle(0, 3, 0, false, true);
+					slice.createSpecialObstacle(0, 3, 0, false, true);
 					slice.deferDeletionBy = 15;
 					break;
 				}
