@@ -183,7 +183,7 @@ public class Starship : Slice
 			}
 		}
 
-		slice.makeInterior(Random.Range(0, 5), true, true);
+		slice.makeInterior(Random.Range(minCargoObstacles, maxCargoObstacles + 1), true, true);
 		slice.SetWalkability(0, false);
 		slice.SetWalkability(slice.walkability.Length - 1, false);
 
