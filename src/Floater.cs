@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System;
 
 public class Floater : MonoBehaviour
 {
@@ -170,7 +169,7 @@ public class Floater : MonoBehaviour
 	void Awake()
 	{
 		// bumpSounds must be assigned, because its Length is read here.
-		bumpSoundIndex = UnityEngine.Random.Range(0, bumpSounds.Length);
+		bumpSoundIndex = Random.Range(0, bumpSounds.Length);
 		physicalScale = transform.localScale;
 		boundEnemies = new List<Enemy>();
 	}
@@ -236,12 +235,12 @@ public class Floater : MonoBehaviour
 			// need 3.5. Any shortfall is pushed away within the same frame.
 			float pad = length * .5f + nextFloater.Length() * .5f + 1;
 			//Larger numbers push the borders further apart.
-			float disPad = nextFloater.transform.position.x - transform.position.x;
-			if (Mathf.Abs(disPad) < pad)
+			float distance = nextFloater.transform.position.x - transform.position.x;
+			if (Mathf.Abs(distance) < pad)
 			{
-				float add = pad - Mathf.Abs(disPad);
+				float add = pad - Mathf.Abs(distance);
 				
-				if (disPad < 0)
+				if (distance < 0)
 				{
 					horizontalShift += Vector3.right * add;
 				}
