@@ -35,7 +35,7 @@ public class LightningEffect : MonoBehaviour
 			{
 				position = p0;
 			}
-			else if (i == 11)
+			else if (i == numPositions - 1)
 			{
 				position = p1;
 			}

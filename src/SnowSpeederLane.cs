@@ -81,7 +81,7 @@ public class SnowSpeederLane : Slice {
 	
 	protected override void Update () {
 		// Check for new speeders
-		if(GameData.gameState != default(GameState)){
+		if(GameData.gameState != GameState.GAME_PLAY){
 			// Once a game state is set, the schedule moves with frame time, so pausing does not
 			// let the next speeder come due.
 			nextSpeeder += Time.deltaTime;
