@@ -5,11 +5,11 @@ public class GroundShockEffect : MonoBehaviour
 {
 	public int damage = 1;
 
-	public static void Create(Vector3 p, float t)
+	public static void Create(Vector3 p, float duration)
 	{
 		GameObject obj = PrefabFactory.Instance.CreateGroundShockEffect();
 		obj.transform.position = p;
-		Destroy(obj, t);
+		Destroy(obj, duration);
 
 		MainPlayer player = MainPlayer.Instance;
 		if (player != null && !player.IsDead())
