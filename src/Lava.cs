@@ -58,20 +58,20 @@ public class Lava : Slice
 		
 		// True marks a lane with no walkway. Walkway lanes get obstacle variant 1 and the rest get
 		// variant 0, unless noPipes forces variant 0 everywhere.
-		bool[] bw = new bool[slice.walkability.Length];
-		for (int i = 0; i < bw.Length; i++)
+		bool[] noWalkway = new bool[slice.walkability.Length];
+		for (int i = 0; i < noWalkway.Length; i++)
 		{
-			bw[i] = true;
+			noWalkway[i] = true;
 		}
 		
 		foreach (Walkway walkway in walkways)
 		{
-			bw[walkway.index] = false;
+			noWalkway[walkway.index] = false;
 		}
 		
 		for (int i = 0; i < slice.walkability.Length; i++)
 		{
-			if (bw[i] || noPipes)
+			if (noWalkway[i] || noPipes)
 			{
 				slice.createSpecialObstacle(i, 0, 0);
 				slice.SetWalkability(i, true);
@@ -114,20 +114,20 @@ public class Lava : Slice
 		
 		slice.transform.position += Vector3.forward * index;
 		
-		bool[] bw = new bool[slice.walkability.Length];
-		for (int i = 0; i < bw.Length; i++)
+		bool[] noWalkway = new bool[slice.walkability.Length];
+		for (int i = 0; i < noWalkway.Length; i++)
 		{
-			bw[i] = true;
+			noWalkway[i] = true;
 		}
 		
 		foreach (Walkway walkway in walkways)
 		{
-			bw[walkway.index] = false;
+			noWalkway[walkway.index] = false;
 		}
 		
 		for (int i = 0; i < slice.walkability.Length; i++)
 		{
-			if (bw[i] || noPipes)
+			if (noWalkway[i] || noPipes)
 			{
 				slice.createSpecialObstacle(i, 0, 0);
 				slice.SetWalkability(i, true);
@@ -303,8 +303,7 @@ public class Lava : Slice
 		// 2, the scale is 0.8 and the shift is +1.
 		if (span.startIndex == 0)
 		{
-			Vector3 localScale = slice.alternateMaterialParts[0].localScale;
-			Vector3 newLocalScale = localScale;
+			Vector3 newLocalScale = slice.alternateMaterialParts[0].localScale;
 			newLocalScale.Scale (new Vector3((float)(slice.walkability.Length - span.width) / (float)slice.walkability.Length, 1, 1));
 			slice.alternateMaterialParts[0].localScale = newLocalScale;
 			
@@ -319,7 +318,7 @@ public class Lava : Slice
 			
 			if (backExit)
 			{
-				for (int i = 0; i < 10; i++)
+				for (int i = 0; i < slice.walkability.Length; i++)
 				{
 					if (i < span.startIndex || i >= span.startIndex + span.width)
 					{
@@ -345,8 +344,7 @@ public class Lava : Slice
 		}
 		else if (span.startIndex + span.width == slice.walkability.Length)
 		{
-			Vector3 localScale = slice.alternateMaterialParts[0].localScale;
-			Vector3 newLocalScale = localScale;
+			Vector3 newLocalScale = slice.alternateMaterialParts[0].localScale;
 			newLocalScale.Scale (new Vector3((float)(slice.walkability.Length - span.width) / (float)slice.walkability.Length, 1, 1));
 			slice.alternateMaterialParts[0].localScale = newLocalScale;
 			
@@ -359,7 +357,7 @@ public class Lava : Slice
 			
 			if (backExit)
 			{
-				for (int i = 0; i < 10; i++)
+				for (int i = 0; i < slice.walkability.Length; i++)
 				{
 					if (i < span.startIndex || i >= span.startIndex + span.width)
 					{
@@ -385,8 +383,7 @@ public class Lava : Slice
 		}
 		else if (span.startIndex != -1 && span.width != 0)
 		{
-			Vector3 localScale = slice.alternateMaterialParts[0].localScale;
-			Vector3 newLocalScale = localScale;
+			Vector3 newLocalScale = slice.alternateMaterialParts[0].localScale;
 			// For example, a start of 4 on 10 lanes scales to 0.4 and moves left by 3. A width of
 			// 2 leaves part 1 at 0.4, moved right by 3.
 			newLocalScale.Scale (new Vector3((float)span.startIndex / (float)slice.walkability.Length, 1, 1));
@@ -394,8 +391,7 @@ public class Lava : Slice
 			
 			slice.alternateMaterialParts[0].position += Vector3.left * (slice.walkability.Length - span.startIndex) * 0.5f;
 			
-			localScale = slice.alternateMaterialParts[1].localScale;
-			newLocalScale = localScale;
+			newLocalScale = slice.alternateMaterialParts[1].localScale;
 			newLocalScale.Scale (new Vector3((float)(slice.walkability.Length - (span.startIndex + span.width)) / (float)slice.walkability.Length, 1, 1));
 			slice.alternateMaterialParts[1].localScale = newLocalScale;
 			
@@ -408,7 +404,7 @@ public class Lava : Slice
 			
 			if (backExit)
 			{
-				for (int i = 0; i < 10; i++)
+				for (int i = 0; i < slice.walkability.Length; i++)
 				{
 					if (i < span.startIndex || i >= span.startIndex + span.width)
 					{
