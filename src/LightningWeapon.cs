@@ -28,8 +28,6 @@ public class LightningWeapon : Weapon
 	/// </summary>
 	protected override bool attack(Vector3 visualOrigin, Vector3 shotOrigin, Vector3 direction)
 	{
-		float distance = Vector3.Project(visualOrigin - shotOrigin, direction).magnitude;
-
         int kills = 0;
 
 		if (ammo > 0)
@@ -38,7 +36,6 @@ public class LightningWeapon : Weapon
 
             List<Enemy> hitEnemies = new List<Enemy>();
 			
-			Vector3 direc = direction;
 			Vector3 target = visualOrigin + direction * 3.5f;
 
             List<RaycastHit> hits = new List<RaycastHit>();
@@ -47,17 +44,17 @@ public class LightningWeapon : Weapon
             int layerMask = (1 << 9);
 			layerMask |= (1 << 10);
 			layerMask |= (1 << 11);
-            RaycastHit[] raycastHits = Physics.RaycastAll(shotOrigin, direc, range, layerMask);
+            RaycastHit[] raycastHits = Physics.RaycastAll(shotOrigin, direction, range, layerMask);
 
             foreach (var hit in raycastHits)
             {
                 hits.Add(hit);
             }
 
-            bool hitsProessed = false;
+            bool hitsProcessed = false;
 
             // Handles hits from nearest to farthest, so the tracer ends at the farthest enemy hit.
-            while (hits.Count > 0 && !hitsProessed)
+            while (hits.Count > 0 && !hitsProcessed)
             {
                 RaycastHit closest = hits[0];
                 foreach (var hit in hits)
@@ -73,7 +70,7 @@ public class LightningWeapon : Weapon
                 {
                     hitEnemies.Add(enemy);
 
-                    bool died = enemy.Damage(damage, closest.point, direc * 500 * stoppingPower, destructionEffect);
+                    bool died = enemy.Damage(damage, closest.point, direction * 500 * stoppingPower, destructionEffect);
 
                     if (died)
                     {
@@ -84,7 +81,7 @@ public class LightningWeapon : Weapon
 				
 				    target = closest.point;
 
-                    kills += expand2(target, hitEnemies, layerMask);
+                    kills += ChainArcs(target, hitEnemies, layerMask);
                 }
 
                 hits.Remove(closest);
@@ -100,7 +97,7 @@ public class LightningWeapon : Weapon
     /// Chains outward from origin, always to the next closest collider. Each new hit moves the
     /// origin. hitEnemies stops an enemy being hit twice.
     /// </summary>
-    private int expand2(Vector3 origin, List<Enemy> hitEnemies, int layerMask)
+    private int ChainArcs(Vector3 origin, List<Enemy> hitEnemies, int layerMask)
     {
         int kills = 0;
         Collider[] colliders;
