@@ -19,7 +19,7 @@ public class BeamHero: Hero {
 			Beam beam = beamObj.GetComponent<Beam>();
 			if (beam != null) {
 				Vector3 impactOrigin = PrimaryAttackTransform().position;
-				float instersectDist = Vector3.Project(impactOrigin - shotOrigin, direction).magnitude;
+				float intersectDist = Vector3.Project(impactOrigin - shotOrigin, direction).magnitude;
 				List<GameObject> destroyed = new List<GameObject>();
 				int kills = 0;
 				PlayPrimaryAttackSound();
@@ -34,11 +34,11 @@ public class BeamHero: Hero {
 				foreach (RaycastHit hit in allHits) {
 					hitList.Add(hit);
 				}
-				bool hitContainer = false;
+				bool stopped = false;
 				// Hits are handled nearest first. The beam stops at the first enemy or turret when
 				// piercing is NONE, or at an obstacle that cannot be pierced. Otherwise end stays
 				// at full range.
-				while (hitList.Count > 0 && !hitContainer) {
+				while (hitList.Count > 0 && !stopped) {
 					RaycastHit hit = hitList[0];
 					// find loweset
 					foreach (RaycastHit testhit in hitList) {
@@ -63,8 +63,8 @@ public class BeamHero: Hero {
 						}
 					
 						if (primaryAttackPiercing == Piercing.NONE) {
-							end = impactOrigin + impactDirection * (hit.distance - instersectDist);
-							hitContainer = true;
+							end = impactOrigin + impactDirection * (hit.distance - intersectDist);
+							stopped = true;
 						}
 					} else if (turret != null && !hits.Contains(turret.gameObject)) {
 						hits.Add(turret.gameObject);
@@ -76,8 +76,8 @@ public class BeamHero: Hero {
 						}
 						
 						if (primaryAttackPiercing == Piercing.NONE) {
-							end = impactOrigin + impactDirection * (hit.distance - instersectDist);
-							hitContainer = true;
+							end = impactOrigin + impactDirection * (hit.distance - intersectDist);
+							stopped = true;
 						}
 					} else {
 						// Obstacles are only tested when the collider has no enemy and no unhit
@@ -88,10 +88,8 @@ public class BeamHero: Hero {
 							obstacle.Hit(primaryAttackDamage, impactStrength);
 							if (obstacle is TonTon) GameServiceManager.Instance.UnlockAchievement(AchievementType.SMELLBAD);
 							if (!obstacle.CanPierce(primaryAttackPiercing)) {
-								end = hit.point;
-								
-								end = impactOrigin + impactDirection * (hit.distance - instersectDist);
-								hitContainer = true;
+								end = impactOrigin + impactDirection * (hit.distance - intersectDist);
+								stopped = true;
 							}
 						}
 					}
