@@ -21,13 +21,13 @@ public class Magnet : MonoBehaviour
 	public void Enable()
 	{
 		enabled = true;
-		base.collider.enabled = true;
+		collider.enabled = true;
 	}
 
 	public void Disable()
 	{
 		enabled = false;
-		base.collider.enabled = false;
+		collider.enabled = false;
 	}
 
 	private void OnTriggerEnter(Collider other)
@@ -37,10 +37,10 @@ public class Magnet : MonoBehaviour
 		{
 			return;
 		}
-		Pickup component = other.gameObject.GetComponent<Pickup>();
-		if (component != null)
+		Pickup pickup = other.gameObject.GetComponent<Pickup>();
+		if (pickup != null)
 		{
-			component.AddMagnet(this);
+			pickup.AddMagnet(this);
 		}
 	}
 
@@ -49,23 +49,23 @@ public class Magnet : MonoBehaviour
 	/// </summary>
 	private void OnTriggerExit(Collider other)
 	{
-		Pickup component = other.gameObject.GetComponent<Pickup>();
-		if (component != null)
+		Pickup pickup = other.gameObject.GetComponent<Pickup>();
+		if (pickup != null)
 		{
-			component.RemoveMagnet(this);
+			pickup.RemoveMagnet(this);
 		}
 	}
 
 	public float AttractSpeed(Vector3 pos)
 	{
-		float num = (pos - base.transform.position).magnitude;
-		if (num > 6f)
+		float distance = (pos - transform.position).magnitude;
+		if (distance > 6f)
 		{
 			return 0f;
 		}
 		// Maps distance 0..6 to -1..0; squaring gives a falloff from max speed at the centre to
 		// min at the edge. At distance 3: 9 * 0.25 + 1 = 3.25.
-		num = num / 6f - 1f;
-		return (maxAttractSpeed - minAttractSpeed) * num * num + minAttractSpeed;
+		distance = distance / 6f - 1f;
+		return (maxAttractSpeed - minAttractSpeed) * distance * distance + minAttractSpeed;
 	}
 }
