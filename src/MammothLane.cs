@@ -37,22 +37,22 @@ public class MammothLane: Slice {
 		speed = Random.Range(minSpeed, maxSpeed);
 		// Spawning starts immediately, but the lane is prefilled below so it doesn't begin empty.
 		nextMammoth = Time.time;
-		List<Herder> spaces = new List<Herder>();
+		List<Herder> herders = new List<Herder>();
 		for (int i = 0; i < 5; i++) {
 			GameObject mammoth = PrefabFactory.Instance.CreateMammoth();
-			Herder m = (mammoth.GetComponent<Herder>() as Herder);
-			m.Init(
+			Herder herder = mammoth.GetComponent<Herder>();
+			herder.Init(
 				(direction ? -5f * Vector3.right : 15f * Vector3.right) + (Vector3.forward * (index + 0.5f)) + Vector3.up * SurfaceHeight(),
 				direction ? Vector3.right : Vector3.left,
 				speed
 				);
-			spaces.Add(m);
+			herders.Add(herder);
 			
 			float creationSpacing = Random.Range(minMammothPeriod, maxMammothPeriod);
 			// Every mammoth spawned so far is pushed on by one spacing, so earlier ones end
 			// furthest along and the five are spread as if they had been spawning for a while.
-			foreach (Herder go in spaces) {
-				go.transform.position += (direction ? Vector3.right : Vector3.left) * speed * creationSpacing;
+			foreach (Herder spawned in herders) {
+				spawned.transform.position += (direction ? Vector3.right : Vector3.left) * speed * creationSpacing;
 			}
 			
 		}
@@ -70,8 +70,8 @@ public class MammothLane: Slice {
         }
         if (Time.time >= nextMammoth) {
             GameObject go = PrefabFactory.Instance.CreateMammoth();
-            Herder g = go.GetComponent<Herder>();
-            g.Init(
+            Herder herder = go.GetComponent<Herder>();
+            herder.Init(
                 (direction ? -5f * Vector3.right : 15f * Vector3.right) + (Vector3.forward * (index+0.5f)) + Vector3.up * SurfaceHeight(),
                 direction ? Vector3.right : Vector3.left,
                 speed
