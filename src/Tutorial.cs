@@ -290,7 +290,7 @@ public class Tutorial : Slice {
 		newSlice.traversability[7] = true;
 
 		// Random.Range with ints excludes the upper bound, so this always passes 10.
-		newSlice.makeInterior(UnityEngine.Random.Range(10, 11), false, false);
+		newSlice.makeInterior(Random.Range(10, 11), false, false);
 
 		newSlice.makeExterior(false, true, true, false);
 
@@ -318,7 +318,7 @@ public class Tutorial : Slice {
 
 		newSlice.traversability[7] = true;
 
-		newSlice.makeInterior(UnityEngine.Random.Range(10, 11), false, false);
+		newSlice.makeInterior(Random.Range(10, 11), false, false);
 
 		newSlice.makeExterior(false, true, true, false);
 
@@ -358,7 +358,7 @@ public class Tutorial : Slice {
 
 		// The int overload of Random.Range excludes the maximum, so the lane is always in
 		// 0..Length-1.
-		newSlice.AddZombie(UnityEngine.Random.Range(0, newSlice.walkability.Length));
+		newSlice.AddZombie(Random.Range(0, newSlice.walkability.Length));
 
 		newSlice.ComputeTraversability();
 
