@@ -57,11 +57,11 @@ public class TeslaCoil : MonoBehaviour
 	{
 		if(this != null)
 		{
-			Vector3 space = new Vector3(Mathf.Round(emitter.position.x + Random.Range(-range, range)), this.transform.position.y, Mathf.Round(emitter.position.z + Random.Range(-range, range)));
+			Vector3 space = new Vector3(Mathf.Round(emitter.position.x + Random.Range(-range, range)), transform.position.y, Mathf.Round(emitter.position.z + Random.Range(-range, range)));
 
 			// Points within a unit of the coil are skipped with no delay, so a new one is drawn at
 			// once.
-			if((space - this.transform.position).magnitude > 1)
+			if((space - transform.position).magnitude > 1)
 			{
 				// The first arc can come at once; later ones wait between minPeriod and maxPeriod.
 				float delay = Random.Range(first ? 0 : minPeriod, maxPeriod);
