@@ -185,7 +185,7 @@ public class Desert : Slice
                 // The pit columns are marked as blocked before interior rocks are placed, so no
                 // rock lands in the pit. Walkability is restored afterwards, presumably so enemies
                 // can still hop in; death stays true.
-                slice.makeInterior(UnityEngine.Random.Range(minRocks, maxRocks + 1), false, true);
+                slice.makeInterior(Random.Range(minRocks, maxRocks + 1), false, true);
                 slice.ComputeTraversability();
                 for (int i = sarlaccSpan.startIndex; i < sarlaccSpan.startIndex + sarlaccSpan.width; i++)
                 {
@@ -207,7 +207,7 @@ public class Desert : Slice
                     slice.walkability[i] = false;
                     slice.death[i] = true;
                 }
-                slice.makeInterior(UnityEngine.Random.Range(minRocks, maxRocks + 1), false, true);
+                slice.makeInterior(Random.Range(minRocks, maxRocks + 1), false, true);
                 slice.ComputeTraversability();
                 for (int i = sarlaccSpan.startIndex; i < sarlaccSpan.startIndex + sarlaccSpan.width; i++)
                 {
@@ -235,7 +235,7 @@ public class Desert : Slice
                     slice.walkability[i] = false;
                     slice.death[i] = true;
                 }
-                slice.makeInterior(UnityEngine.Random.Range(minRocks, maxRocks + 1), false, true);
+                slice.makeInterior(Random.Range(minRocks, maxRocks + 1), false, true);
                 slice.ComputeTraversability();
                 for (int i = sarlaccSpan.startIndex; i < sarlaccSpan.startIndex + sarlaccSpan.width; i++)
                 {
@@ -244,7 +244,7 @@ public class Desert : Slice
             }
             else
             {
-                slice.makeInterior(UnityEngine.Random.Range(minRocks, maxRocks + 1), false, true);
+                slice.makeInterior(Random.Range(minRocks, maxRocks + 1), false, true);
                 slice.ComputeTraversability();
             }
         }
@@ -310,13 +310,13 @@ public class Desert : Slice
 
         slice.Color();
         slice.SetTraversability(previousTraversability);
-        slice.makeInterior(UnityEngine.Random.Range(minRocks, maxRocks + 1), false, true);
+        slice.makeInterior(Random.Range(minRocks, maxRocks + 1), false, true);
 
         int freeIndex = slice.GetFreeIndex(false);
         // A special obstacle appears with 1-in-4 chance, and only if a free index exists.
-        if (UnityEngine.Random.Range(0, 4) == 0 && freeIndex >= 0)
+        if (Random.Range(0, 4) == 0 && freeIndex >= 0)
         {
-            slice.createSpecialObstacle(freeIndex, 0, UnityEngine.Random.Range(0, 4), false, true);
+            slice.createSpecialObstacle(freeIndex, 0, Random.Range(0, 4), false, true);
         }
 
         slice.makeExterior(false, true, true, true);
@@ -341,7 +341,7 @@ public class Desert : Slice
         slice.makeExterior(false, true, true, true);
         for (int i = 1; i < 10; i++)
         {
-            slice.makeFakeInterior(UnityEngine.Random.Range(i, 11), false, false, i);
+            slice.makeFakeInterior(Random.Range(i, 11), false, false, i);
             slice.makeFakeExterior(false, true, true, i);
         }
 
@@ -367,7 +367,7 @@ public class Desert : Slice
         {
             range = 2;
         }
-        if (UnityEngine.Random.Range(0, range) == 0 && index - startIndex >= 5)
+        if (Random.Range(0, range) == 0 && index - startIndex >= 5)
         {
             int freeIndex = GetTraversableIndex(true);
             if (freeIndex == -1)
@@ -384,7 +384,7 @@ public class Desert : Slice
             {
                 range = 2;
             }
-            if (UnityEngine.Random.Range(0, range) == 0)
+            if (Random.Range(0, range) == 0)
             {
                 Gunner.CreateSand(this, freeIndex);
             }
