@@ -171,8 +171,7 @@ public class Desert : Slice
             // and width 4, the scale is 0.6 and the shift is +2.
             if (sarlaccSpan.startIndex == 0)
             {
-                Vector3 cur = slice.alternateMaterialParts[0].localScale;
-                Vector3 size = cur;
+                Vector3 size = slice.alternateMaterialParts[0].localScale;
                 size.Scale(new Vector3((float)(slice.walkability.Length - sarlaccSpan.width) / (float)slice.walkability.Length, 1f, 1f));
                 slice.alternateMaterialParts[0].localScale = size;
                 slice.alternateMaterialParts[0].position += Vector3.left * sarlaccSpan.width * 0.5f + Vector3.right * sarlaccSpan.width;
@@ -196,8 +195,7 @@ public class Desert : Slice
             }
             else if (sarlaccSpan.startIndex + sarlaccSpan.width == slice.walkability.Length)
             {
-                Vector3 cur = slice.alternateMaterialParts[0].localScale;
-                Vector3 size = cur;
+                Vector3 size = slice.alternateMaterialParts[0].localScale;
                 size.Scale(new Vector3((float)(slice.walkability.Length - sarlaccSpan.width) / (float)slice.walkability.Length, 1f, 1f));
                 slice.alternateMaterialParts[0].localScale = size;
                 slice.alternateMaterialParts[0].position += Vector3.left * sarlaccSpan.width * 0.5f;
@@ -218,16 +216,14 @@ public class Desert : Slice
             }
             else if (sarlaccSpan.startIndex != -1 && sarlaccSpan.width != 0)
             {
-                Vector3 cur = slice.alternateMaterialParts[0].localScale;
-                Vector3 size = cur;
+                Vector3 size = slice.alternateMaterialParts[0].localScale;
                 size.Scale(new Vector3((float)sarlaccSpan.startIndex / (float)slice.walkability.Length, 1f, 1f));
                 slice.alternateMaterialParts[0].localScale = size;
-                slice.alternateMaterialParts[0].position += Vector3.left * (float)(slice.walkability.Length - sarlaccSpan.startIndex) * 0.5f;
-                cur = slice.alternateMaterialParts[1].localScale;
-                size = cur;
+                slice.alternateMaterialParts[0].position += Vector3.left * (slice.walkability.Length - sarlaccSpan.startIndex) * 0.5f;
+                size = slice.alternateMaterialParts[1].localScale;
                 size.Scale(new Vector3((float)(slice.walkability.Length - (sarlaccSpan.startIndex + sarlaccSpan.width)) / (float)slice.walkability.Length, 1f, 1f));
                 slice.alternateMaterialParts[1].localScale = size;
-                slice.alternateMaterialParts[1].position += Vector3.left * (float)(sarlaccSpan.startIndex + sarlaccSpan.width) * 0.5f + Vector3.right * (float)(sarlaccSpan.startIndex + sarlaccSpan.width);
+                slice.alternateMaterialParts[1].position += Vector3.left * (sarlaccSpan.startIndex + sarlaccSpan.width) * 0.5f + Vector3.right * (sarlaccSpan.startIndex + sarlaccSpan.width);
 
                 for (int i = sarlaccSpan.startIndex; i < sarlaccSpan.startIndex + sarlaccSpan.width; i++)
                 {
