@@ -162,8 +162,7 @@ public class Snow : Slice
 
 		if (span.startIndex == 0)
 		{
-			Vector3 scale = slice.alternateMaterialParts[0].localScale;
-			Vector3 newScale = scale;
+			Vector3 newScale = slice.alternateMaterialParts[0].localScale;
 			// The ground shrinks to the lanes left over; with 8 lanes and a width of 2 it scales x
 			// to 6/8.
 			newScale.Scale(new Vector3((float)(slice.walkability.Length - span.width) / slice.walkability.Length, 1, 1));
@@ -196,8 +195,7 @@ public class Snow : Slice
 		}
 		else if (span.startIndex + span.width == slice.walkability.Length)
 		{
-			Vector3 scale = slice.alternateMaterialParts[0].localScale;
-			Vector3 newScale = scale;
+			Vector3 newScale = slice.alternateMaterialParts[0].localScale;
 			newScale.Scale(new Vector3((float)(slice.walkability.Length - span.width) / slice.walkability.Length, 1, 1));
 			slice.alternateMaterialParts[0].localScale = newScale;
 
@@ -224,8 +222,7 @@ public class Snow : Slice
 		}
 		else if (span.startIndex != -1 && span.width != 0)
 		{
-			Vector3 scale = slice.alternateMaterialParts[0].localScale;
-			Vector3 newScale = scale;
+			Vector3 newScale = slice.alternateMaterialParts[0].localScale;
 			// A middle chasm splits the ground in two: the left part spans startIndex lanes and
 			// the right part the rest after the chasm.
 			newScale.Scale(new Vector3((float)span.startIndex / slice.walkability.Length, 1, 1));
@@ -233,8 +230,7 @@ public class Snow : Slice
 
 			slice.alternateMaterialParts[0].position += Vector3.left * (slice.walkability.Length - span.startIndex) * 0.5f;
 
-			scale = slice.alternateMaterialParts[1].localScale;
-			newScale = scale;
+			newScale = slice.alternateMaterialParts[1].localScale;
 			newScale.Scale(new Vector3((float)(slice.walkability.Length - (span.startIndex + span.width)) / slice.walkability.Length, 1, 1));
 			slice.alternateMaterialParts[1].localScale = newScale;
 
