@@ -43,9 +43,9 @@ public class Liquid : Slice
 		return null;
 	}
 	
-	public void RemoveFloater(Floater df)
+	public void RemoveFloater(Floater floater)
 	{
-		floaters.Remove(df);
+		floaters.Remove(floater);
 	}
 	
 	protected virtual void Start()
