@@ -78,7 +78,7 @@ public class Snow : Slice
 			slice.traversability[span.startIndex + 1] = false;
 		}
 
-		slice.makeInterior(Random.Range(0, 4), false, true);
+		slice.makeInterior(Random.Range(minRocks, maxRocks + 1), false, true);
 
 		slice.AddTrooper();
 
@@ -178,7 +178,7 @@ public class Snow : Slice
 				slice.walkability[i] = false;
 			}
 
-			slice.makeInterior(Random.Range(0, 4), false, true);
+			slice.makeInterior(Random.Range(minRocks, maxRocks + 1), false, true);
 			slice.ComputeTraversability();
 
 			slice.AddTrooper();
@@ -208,7 +208,7 @@ public class Snow : Slice
 				slice.walkability[i] = false;
 			}
 
-			slice.makeInterior(Random.Range(0, 4), false, true);
+			slice.makeInterior(Random.Range(minRocks, maxRocks + 1), false, true);
 			slice.ComputeTraversability();
 
 			slice.AddTrooper();
@@ -243,7 +243,7 @@ public class Snow : Slice
 				slice.walkability[i] = false;
 			}
 
-			slice.makeInterior(Random.Range(0, 4), false, true);
+			slice.makeInterior(Random.Range(minRocks, maxRocks + 1), false, true);
 			slice.ComputeTraversability();
 
 			slice.AddTrooper();
