@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -43,7 +40,7 @@ public class HeroWeaponTests
 
         Assert.True(enemy == null, "the enemy is removed");
         Assert.Equal(kills + 1, GameServiceManager.Instance.kills);
-        Assert.True(UnityEngine.Object.FindObjectOfType<Beam>() == null, "the beam is gone");
+        Assert.True(Object.FindObjectOfType<Beam>() == null, "the beam is gone");
         Assert.Empty(Host.exceptions);
     }
 
@@ -99,13 +96,13 @@ public class HeroWeaponTests
     {
         // The Soldier starts with the lightning gun instead of its pistol.
         MainPlayer player = Player(Soldier, () => ((GameObject)Resources.Load("Prefabs/Heroes/Soldier")).GetComponent<Hero>().startPickups =
-            new UnityEngine.Object[] { PrefabFactory.Instance.CreatePickup(2) });
+            new Object[] { PrefabFactory.Instance.CreatePickup(2) });
         LightningWeapon gun = (LightningWeapon)player.HeldWeapon();
         Enemy hit = GunnerAt(3), neighbour = GunnerAt(3, 5), away = GunnerAt(3, 8), behind = GunnerAt(4);
         behind.health = 3;
 
         FireOnce(player);
-        LineRenderer bolt = UnityEngine.Object.FindObjectOfType<LightningEffect>().GetComponent<LineRenderer>();
+        LineRenderer bolt = Object.FindObjectOfType<LightningEffect>().GetComponent<LineRenderer>();
         Assert.Equal(gun.tracerEndColor.a, bolt.endColor.a);
         Assert.True(neighbour.Health() > 0, "the arc waits its delay");
         Host.Run(0.5f);
@@ -113,7 +110,7 @@ public class HeroWeaponTests
         Assert.True(hit.Health() <= 0 && neighbour.Health() <= 0);
         Assert.Equal(1, away.Health());
         Assert.Equal(2, behind.Health());
-        Assert.True(UnityEngine.Object.FindObjectOfType<LightningEffect>() == null, "the bolts are gone");
+        Assert.True(Object.FindObjectOfType<LightningEffect>() == null, "the bolts are gone");
         Assert.Empty(Host.exceptions);
     }
 
@@ -129,7 +126,7 @@ public class HeroWeaponTests
         Assert.Equal(2, pistol.ammo);
         player.TriggerDown(Direction.Forward);
         Host.Step();
-        Assert.Equal(model.muzzleTransform.position, UnityEngine.Object.FindObjectOfType<LineFader>().GetComponent<LineRenderer>().positions[0]);
+        Assert.Equal(model.muzzleTransform.position, Object.FindObjectOfType<LineFader>().GetComponent<LineRenderer>().positions[0]);
         Host.Step();
         Assert.Equal(1, pistol.ammo);
         Host.Run(pistol.period);
@@ -140,7 +137,7 @@ public class HeroWeaponTests
         Host.Run(0.2f);
         Assert.True(model.transform.parent == null && model.transform.position.y > player.transform.position.y, "the model pops off");
         Host.Run(3f);
-        Assert.True(model == null && UnityEngine.Object.FindObjectOfType<LineFader>() == null);
+        Assert.True(model == null && Object.FindObjectOfType<LineFader>() == null);
     }
 
     [Theory]
@@ -149,7 +146,7 @@ public class HeroWeaponTests
     public void MeleeHeroDeflectsAProjectileInFrontOfIt(float z, bool deflected)
     {
         MainPlayer player = Player(Luke);
-        EnemyProjectile shot = ((GameObject)UnityEngine.Object.Instantiate(PrefabFactory.Instance.EnemyBulletPrefab)).GetComponent<EnemyProjectile>();
+        EnemyProjectile shot = ((GameObject)Object.Instantiate(PrefabFactory.Instance.EnemyBulletPrefab)).GetComponent<EnemyProjectile>();
         shot.Init(player.transform.position + new Vector3(0f, 0.5f, z), Vector3.back);
 
         FireOnce(player);
