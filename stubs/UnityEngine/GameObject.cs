@@ -14,9 +14,9 @@ namespace UnityEngine {
         public GameObject(string name, params Type[] components) {
             this.name = name;
             inScene = !Host.BuildingPrefabs;
-            Type tt = Array.IndexOf(components, typeof(RectTransform)) >= 0 ? typeof(RectTransform) : typeof(Transform);
-            AddTransform((Transform)Activator.CreateInstance(tt));
-            foreach (Type t in components) if (t != tt) AddComponent(t);
+            Type transformType = Array.IndexOf(components, typeof(RectTransform)) >= 0 ? typeof(RectTransform) : typeof(Transform);
+            AddTransform((Transform)Activator.CreateInstance(transformType));
+            foreach (Type t in components) if (t != transformType) AddComponent(t);
         }
         // A copy made by Instantiate: always a scene object; components are added by the caller.
         internal GameObject(GameObject src, Transform parent) {
