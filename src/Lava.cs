@@ -330,7 +330,7 @@ public class Lava : Slice
 			}
 			else
 			{
-				slice.makeInterior(Random.Range(3, 8));
+				slice.makeInterior(Random.Range(minRocks, maxRocks + 1));
 			}
 				
 			for (int i = span.startIndex; i < span.startIndex + span.width; i++)
@@ -369,7 +369,7 @@ public class Lava : Slice
 			}
 			else
 			{
-				slice.makeInterior(Random.Range(3, 8));
+				slice.makeInterior(Random.Range(minRocks, maxRocks + 1));
 			}
 			
 			for (int i = span.startIndex; i < span.startIndex + span.width; i++)
@@ -416,7 +416,7 @@ public class Lava : Slice
 			}
 			else
 			{
-				slice.makeInterior(Random.Range(3, 8));
+				slice.makeInterior(Random.Range(minRocks, maxRocks + 1));
 			}
 			
 			for (int i = span.startIndex; i < span.startIndex + span.width; i++)
@@ -428,7 +428,7 @@ public class Lava : Slice
 		}
 		else
 		{
-			slice.makeInterior(Random.Range (3, 8));
+			slice.makeInterior(Random.Range (minRocks, maxRocks + 1));
 			slice.ComputeTraversability();
 		}
 

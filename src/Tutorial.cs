@@ -290,7 +290,7 @@ public class Tutorial : Slice {
 		newSlice.traversability[7] = true;
 
 		// Random.Range with ints excludes the upper bound, so this always passes 10.
-		newSlice.makeInterior(Random.Range(10, 11), false, false);
+		newSlice.makeInterior(Random.Range(minObstacles, maxObstacles + 1), false, false);
 
 		newSlice.makeExterior(false, true, true, false);
 
@@ -318,7 +318,7 @@ public class Tutorial : Slice {
 
 		newSlice.traversability[7] = true;
 
-		newSlice.makeInterior(Random.Range(10, 11), false, false);
+		newSlice.makeInterior(Random.Range(minObstacles, maxObstacles + 1), false, false);
 
 		newSlice.makeExterior(false, true, true, false);
 
