@@ -82,8 +82,8 @@ public class SnowSpeederLane : Slice {
 	protected override void Update () {
 		// Check for new speeders
 		if(GameData.gameState != GameState.GAME_PLAY){
-			// Once a game state is set, the schedule moves with frame time, so pausing does not
-			// let the next speeder come due.
+			// Out of play the schedule moves with frame time, so pausing does not let the next
+			// speeder come due.
 			nextSpeeder += Time.deltaTime;
 			
 			// Don't do anything if paused
